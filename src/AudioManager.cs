@@ -11,7 +11,7 @@ public class AudioManager : MonoBehaviour {
     public AudioSource musicSource;
 
     public AudioPlayer audioPlayerPrefab;
-    List<AudioPlayer> audioPlayers;
+    List<AudioPlayer> audioPlayers = new List<AudioPlayer>();
 
     public int player_index;
     public int maxSources = 8;
@@ -66,6 +66,8 @@ public class AudioManager : MonoBehaviour {
     {
         PlaySound(asker, Vector3.zero, followTarget, clip, delay, loop, persistent);
     }
+
+    public void PlaySound(GameObject asker, Transform followTarget, AudioClip clip, float delay = 0f, bool loop = false) { PlaySound(asker, followTarget, clip, delay, loop, false); }
 
     /// <summary>
     /// Round-robin pool that grows lazily up to maxSources. After that it wraps and reuses the
@@ -129,8 +131,7 @@ public class AudioManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Only the first playing player matching both asker and clip is changed. The pool list exists
-    /// only after the first PlaySound.
+    /// Only the first playing player matching both asker and clip is changed.
     /// </summary>
     public void SetPitchUpdateEvent(GameObject asker, AudioClip clip, AudioPlayer.FloatUpdate pitchEvent)
     {

@@ -72,6 +72,8 @@ public class LadderManager : MonoBehaviour {
 
 	void Awake()
 	{
+		// The list is static, so the entries of an earlier load are dropped before adding.
+		ladderBots.Clear();
 		for (int i = 0; i < ladderBotPrefabs.Count; i++) 
 		{
 			ladderBots.Add(new LadderInfo(ladderBotPrefabs[i].BuilderName, ladderBotPrefabs[i], ladderBotPrefabs[i].LadderScore));

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Main menu scene. Opening the garage is left to the menu's buttons (Garage.ShowGarage).
+/// </summary>
+public class MainMenu : MonoBehaviour
+{
+	public static MainMenu instance;
+
+	public Garage garage;
+	public LadderUIManager ladderUI;
+	public TutorialManager tutorial;
+
+	void Awake()
+	{
+		if(instance == null)
+			instance = this;
+		else
+			Destroy(gameObject);
+	}
+
+	void OnDestroy()
+	{
+		if(instance == this)
+			instance = null;
+	}
+
+	void Start()
+	{
+		// Back from an online match, the menu is single player again.
+		GameSettings.instance.isMultiplayer = false;
+		if(ladderUI != null)
+			ladderUI.Initialize();
+		AdManager.ShowMenuInterstitial();
+		if(tutorial != null)
+			tutorial.CheckTutorial();
+	}
+
+	public void SetPlayerName(string playerName)
+	{
+		// An empty entry keeps the name there is.
+		if(!string.IsNullOrEmpty(playerName))
+			GameKeys.SetPlayerName(playerName);
+		if(tutorial != null)
+			tutorial.NextStep();
+	}
+}

@@ -1,0 +1,8 @@
+// The project's namespaces; some scripts name them in using directives.
+namespace Battlebrains
+{
+}
+
+namespace Interfaces
+{
+}
