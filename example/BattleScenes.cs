@@ -147,6 +147,7 @@ static class BattleScenes
 		PostMatchManager post = Make.Add<PostMatchManager>("PostMatch", ui);
 		GameObject panel = Group("PostMatchPanel", post.transform, false);
 		post.pivot = panel;
+		panel.AddComponent<PostMatchInterstitial>();
 		TweenPosition up = panel.AddComponent<TweenPosition>();
 		up.from = new Vector3(0f, -480f, 0f);
 		up.duration = 0.5f;

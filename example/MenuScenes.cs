@@ -241,6 +241,9 @@ static partial class MenuScenes
 		Button("BuyPack01Button", cam, "5000 KPS", offer.gameObject, "BuyPack01").AddComponent<UIKeyNavigation>();
 		Button("BuyPack02Button", cam, "15000 KPS", offer.gameObject, "BuyPack02");
 		Button("BuyPack03Button", cam, "50000 KPS", offer.gameObject, "BuyPack03");
+		offer.gameObject.AddComponent<CurrencyOfferActions>();
+		Button("BestOfferButton", cam, "Best offer", offer.gameObject, "OfferKPS");
+		Button("WatchVideoButton", cam, "Free KPS: watch a video", offer.gameObject, "ShowRewardedVideo");
 		Button("CurrencyOfferCloseButton", cam, "Close", offer.gameObject, "Dismiss");
 
 		Make.Add<AdMobHandler>("AdMobHandler");

@@ -21,10 +21,10 @@ static class Parts
 		Reg(GameConstants.PATH_ACTIVE_PIECES, Player.MakeAsset(Saw));
 		GameObject missile = Player.MakeAsset(Missile);
 		Reg(GameConstants.PATH_ACTIVE_PIECES, Player.MakeAsset(() => Launcher(missile)));
-		Reg(GameConstants.PATH_BATTERIES, Player.MakeAsset(() => Battery("Battery1", 1, 300, 60f, 100f, "Battery2")));
-		Reg(GameConstants.PATH_BATTERIES, Player.MakeAsset(() => Battery("Battery2", 2, 900, 80f, 160f, "")));
-		Reg(GameConstants.PATH_GENERATORS, Player.MakeAsset(() => Generator("Generator1", 1, 300, 50f, 6f, "Generator2")));
-		Reg(GameConstants.PATH_GENERATORS, Player.MakeAsset(() => Generator("Generator2", 2, 900, 70f, 9f, "")));
+		Reg(GameConstants.PATH_BATTERIES, Player.MakeAsset(() => Battery("Battery1", 0, 300, 60f, 100f, "Battery2")));
+		Reg(GameConstants.PATH_BATTERIES, Player.MakeAsset(() => Battery("Battery2", 1, 900, 80f, 160f, "")));
+		Reg(GameConstants.PATH_GENERATORS, Player.MakeAsset(() => Generator("Generator1", 0, 300, 50f, 6f, "Generator2")));
+		Reg(GameConstants.PATH_GENERATORS, Player.MakeAsset(() => Generator("Generator2", 1, 900, 70f, 9f, "")));
 		foreach (string core in Cores)
 			for (int i = 0; i < SkinIcons.Length; i++)
 				Player.RegisterResource(GameConstants.PATH_SKINS + core + "_skin" + i, Make.Texture(core + "_skin" + i));

@@ -91,7 +91,7 @@ static class Program
 		else go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
 	}
 
-	// As a scene's button would: the named method on the object's components, with a number or text argument.
+	// As a scene's button would: the named method on the object's components, with a number, text or named object's component argument.
 	static void Call(GameObject go, string method, string arg)
 	{
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
@@ -118,6 +118,8 @@ static class Program
 		if (t == typeof(float) && float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
 		if (t == typeof(bool)) return arg == "true";
 		if (t.IsEnum) return Enum.Parse(t, arg, true);
+		// A component argument (e.g. a TournmentStructure): the named object's component, as an Inspector reference would give.
+		if (typeof(Component).IsAssignableFrom(t) && GameObject.Find(arg) != null) return GameObject.Find(arg).GetComponent(t);
 		return null;
 	}
 

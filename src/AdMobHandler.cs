@@ -20,6 +20,8 @@ public class AdMobHandler : MonoBehaviour
 		{
 			instance = this;
 			DontDestroyOnLoad(gameObject);
+			// Made once a launch in InitializationScene (a reload keeps this one), so it counts the launch.
+			GameKeys.AddPlayerSession();
 		}
 		else
 		{

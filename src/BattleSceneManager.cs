@@ -255,7 +255,7 @@ public class BattleSceneManager : MonoBehaviour{
 			
 			InputHandler.instance.ControlledCore = playerCore;
 			networkView.RPC("OnBattlebotCreated",RPCMode.Server);
-			// After 3 seconds, one call counts this player ready on the server and the other
+			// After 3 seconds, one call counts this player ready on the others and the other
 			// counts it locally. TimeOutDisconnect fires at 28 seconds unless ShowOffChallengers
 			// cancels it first.
 			Invoke("SyncPlayerReady",3);
@@ -396,7 +396,8 @@ public class BattleSceneManager : MonoBehaviour{
 	
 	[RPC] public void SetPlayerReady(){
 		multiplayers_ready++;
-		// The server counts itself. With 2 connections, 3 ready calls start the intro.
+		// Each side counts itself. With 2 connections, 3 ready calls start the intro; a client
+		// (connections holds only the server) needs its own and the server's.
 		if(multiplayers_ready>=Network.connections.Length+1){
 			Invoke("ShowOffChallengers",0.1f);
 			Invoke("IntroMusic",0.1f);
@@ -408,7 +409,7 @@ public class BattleSceneManager : MonoBehaviour{
 	}
 	
 	public void SyncPlayerReady(){
-		networkView.RPC("SetPlayerReady",RPCMode.Server);
+		networkView.RPC("SetPlayerReady",RPCMode.Others);
 	}
 	
 	void Update(){

@@ -633,6 +633,8 @@ public class BotCore : BotComponent
     {
         if (!isFunctional)
             return;
+        // Cleared first: breaking the last piece below calls this again through OnBreakPiece.
+        isFunctional = false;
 
         if (isMultiplayer && networkView.isMine)
         {
@@ -656,7 +658,6 @@ public class BotCore : BotComponent
         {
             AudioManager.instance.PlaySound(gameObject, cached_transform.position, destroyedSound, 0, false, false);
         }
-        isFunctional = false;
         BattleSceneManager.instance.OnBotDestroyed(this);
     }
 

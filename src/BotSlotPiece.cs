@@ -191,7 +191,7 @@ public class BotSlotPiece : BotComponent
 
 	public void OnActivatePiece ()
 	{
-		// m_pressed is set even when activation fails, so a loop resumes once activation succeeds.
+		// m_pressed is set even when activation fails; the piece then stays idle until the next press.
 		m_pressed = true;
 		
 		//verifica se botão ainda está pressionado
@@ -273,6 +273,9 @@ public class BotSlotPiece : BotComponent
 		m_active = false;
 		if (m_pressed)
 			OnActivatePiece();
+		// A held piece that can't pay its next activation lets go, as when its drain fails in Update.
+		if (m_pressed && !m_active)
+			OnDeactivatePiece();
 	}
 	
 	public void OnBreakPiece()

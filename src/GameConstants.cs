@@ -73,7 +73,7 @@ public static class GameConstants
 	public const float maximumWeaponImpulse = 300000f;
 	public const int maximumWeaponProjectiles = 10;
 
-	// AdMob ad units (Google's sample ids; AdMobHandler).
-	public const string AdMobBannerUnitId = "ca-app-pub-3940256099942544/6300978111";
-	public const string AdMobInterstitialUnitId = "ca-app-pub-3940256099942544/1033173712";
+	// AdMob ad units (AdMobHandler); set to the app's own units before a release.
+	public const string AdMobBannerUnitId = "bots-banner";
+	public const string AdMobInterstitialUnitId = "bots-interstitial";
 }

@@ -2408,6 +2408,7 @@ public class Garage : MonoBehaviour
 					{
 						inventory_batteries.RemoveAt(i);
 						BattlebotUtils.RemoveFromBotInventory(piece.name, selection);
+						GameKeys.SetPlayerCredits(Mathf.FloorToInt(piece.price / 2), false);
 					}
 				}
 				// If the sold engine was fitted, another one is selected. The first in the list is
@@ -2549,7 +2550,7 @@ public class Garage : MonoBehaviour
 		else
 		{
 			// Owned lists are not filtered for locks. Only the index changes before previewing.
-			if (current_inventory_selection >= current_inventory_selection_length)
+			if (current_inventory_selection + 1 >= current_inventory_selection_length)
 			{
 				current_inventory_selection = 0;
 			}
@@ -2595,7 +2596,7 @@ public class Garage : MonoBehaviour
 		}
 		else
 		{
-			if (current_inventory_selection < 0)
+			if (current_inventory_selection <= 0)
 			{
 				current_inventory_selection = current_inventory_selection_length - 1;
 			}

@@ -17,8 +17,9 @@ public class RespawnEvent : MonoBehaviour {
             {
                 // Damage is a share of current health, truncated: half of 75 is 37. It is passed
                 // negated.
-                Debug.Log("Fall Damage: " + (int)(percentualDamage * bc.health));
-                bc.SetHealth(-(int)(percentualDamage * bc.health), true,false);
+                int healthNow = Mathf.RoundToInt(bc.GetPercentualHealth() * bc.health);
+                Debug.Log("Fall Damage: " + (int)(percentualDamage * healthNow));
+                bc.SetHealth(-(int)(percentualDamage * healthNow), true,false);
                 bc.Respawn();
             }
         }

@@ -11,7 +11,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Player.Reset();
-		Player.prefsFile = Path.Combine(Path.GetTempPath(), "bots_test_prefs.txt");
+		Player.prefsFile = Path.Combine(Path.GetTempPath(), "bots_test_prefs_" + Environment.ProcessId + ".txt");
 		File.Delete(Player.prefsFile);
 		Player.Reset();
 		Player.throwErrors = true;

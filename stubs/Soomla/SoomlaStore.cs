@@ -18,6 +18,17 @@ namespace Soomla.Store
 		static Dictionary<string, int> mBalances = new Dictionary<string, int>();
 		static VirtualCategory[] mCategories = new VirtualCategory[0];
 
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void Init() { UnityEngine.Player.ResetHook += Reset; }
+
+		// An engine reset is a fresh program: no listeners of the last run's objects, no catalog, no balances.
+		static void Reset()
+		{
+			StoreEvents.OnCurrencyBalanceChanged = delegate { };
+			mItems.Clear();
+			mBalances.Clear();
+		}
+
 		public static bool Initialize(IStoreAssets assets)
 		{
 			mItems.Clear();

@@ -1,0 +1,158 @@
+// Issue 5: a tournament match in the example's battle scene, from its start to the post-match rewards.
+using UnityEngine;
+using Xunit;
+
+// Starts a match of one of the example's tournaments (MakeTournaments) as the menu would, and runs the
+// show-off until both bots fight. Without the AI the challenger stands still at its spawn.
+static class Fight
+{
+	public static BattleSceneManager Start(string tournment, int match = 0, bool ai = true)
+	{
+		Application.LoadLevel("InitializationScene");
+		Player.Frame();
+		TournmentStructure t = GameObject.Find(tournment).GetComponent<TournmentStructure>();
+		TournmentManager.instance.SelectTournment(t);
+		t.currentMatch = match;
+		GameSettings.instance.selectedArena = t.GetArenaName();
+		UITransitionManager.instance.BringLevel(GameConstants.battleSceneName);
+		Player.Frame();
+		if (!ai) ((AIBehaviour)Object.FindObjectOfType(typeof(AIBehaviour))).enabled = false;
+		Player.Run(6f);
+		Assert.True(Me.IsFuntional && Foe.IsFuntional);
+		return BattleSceneManager.instance;
+	}
+
+	public static BotCore Me { get { return BattleSceneManager.instance.playerCore; } }
+
+	public static BotCore Foe
+	{
+		get
+		{
+			foreach (BotCore c in (BotCore[])Object.FindObjectsOfType(typeof(BotCore)))
+				if (c != Me) return c;
+			return null;
+		}
+	}
+
+	public static int Health(BotComponent c) { return Mathf.RoundToInt(c.GetPercentualHealth() * c.health); }
+
+	// Damage enough to wreck the core: its health event destroys it.
+	public static void Wreck(BotCore core) { core.SetHealth(-10000, true, false); }
+}
+
+public class BattleTests : GameTest
+{
+	[Fact]
+	public void WonMatchPaysThatMatchsPrizeAndAdvancesToTheNextChallenger()
+	{
+		BattleSceneManager bsm = Fight.Start("ScrapCup", 1);
+		int credits = GameKeys.GetPlayerCredits();
+		Fight.Wreck(Fight.Foe);
+		Player.Run(8f);
+		Assert.True(GameObject.Find("WinnerLabel") != null);
+		Assert.Equal(credits + 500, GameKeys.GetPlayerCredits());
+		Assert.Equal(1, GameKeys.GetCoreVictories("CoreBasic"));
+		Assert.Equal(0, GameKeys.GetPlayerLadderScore());
+
+		bsm.AdvanceTournment();
+		Player.Run(6f);
+		Assert.Equal(GameConstants.battleSceneName, Application.loadedLevelName);
+		Assert.Equal(2, TournmentManager.instance.currentTournment.currentMatch);
+		Assert.True(Fight.Foe.IsFuntional);
+	}
+
+	// The last win gives the ladder score and the prize piece and leads back to the menu; with a boss,
+	// the last regular match leads to the boss instead.
+	[Theory]
+	[InlineData("ScrapCup", 2, 50, GameConstants.mainMenuSceneName, "")]
+	[InlineData("IronLeague", 2, 0, GameConstants.battleSceneName, "Overlord")]
+	[InlineData("IronLeague", 3, 100, GameConstants.mainMenuSceneName, "")]
+	public void LastWinEndsTheTournamentWithItsRewards(string tournment, int match, int ladder, string next, string nextFoe)
+	{
+		BattleSceneManager bsm = Fight.Start(tournment, match);
+		Fight.Wreck(Fight.Foe);
+		Player.Run(8f);
+		Assert.Equal(ladder, GameKeys.GetPlayerLadderScore());
+		Assert.Equal(ladder > 0, GameObject.Find("PieceName") != null);
+		if (tournment == "ScrapCup") Assert.True(GameKeys.CheckUnlockedPiece("Launcher", "Launcher"));
+
+		bsm.AdvanceTournment();
+		Player.Run(6f);
+		Assert.Equal(next, Application.loadedLevelName);
+		if (nextFoe != "") Assert.Equal(nextFoe, Fight.Foe.name);
+	}
+
+	[Fact]
+	public void LostMatchEndsTheTournamentAndRetryReplaysTheSameChallenger()
+	{
+		BattleSceneManager bsm = Fight.Start("ScrapCup");
+		string challenger = Fight.Foe.name;
+		int credits = GameKeys.GetPlayerCredits();
+		Fight.Wreck(Fight.Me);
+		Player.Run(12f);
+		Assert.True(GameObject.Find("LoserLabel") != null);
+		Assert.Equal(credits, GameKeys.GetPlayerCredits());
+		Assert.Equal(0, GameKeys.GetCoreVictories("CoreBasic"));
+
+		bsm.Restart();
+		Player.Run(6f);
+		Assert.Equal(challenger, Fight.Foe.name);
+		Assert.Equal(0, TournmentManager.instance.currentTournment.currentMatch);
+
+		Fight.Wreck(Fight.Me);
+		Player.Run(8f);
+		BattleSceneManager.instance.AdvanceTournment();
+		Player.Run(1f);
+		Assert.Equal(GameConstants.mainMenuSceneName, Application.loadedLevelName);
+	}
+
+	// When the clock runs out the healthier bot wins; a tie goes to the player.
+	[Theory]
+	[InlineData(60, 0, false)]
+	[InlineData(0, 60, true)]
+	[InlineData(30, 30, true)]
+	public void TimerDecidesForTheHealthierBot(int playerDamage, int challengerDamage, bool playerWins)
+	{
+		Fight.Start("QuickMatch", 0, false);
+		Fight.Me.SetHealth(-playerDamage, true, false);
+		Fight.Foe.SetHealth(-challengerDamage, true, false);
+		Player.Run(10f);
+		Assert.True(Fight.Foe.IsFuntional);
+		Player.Run(20f);
+		Assert.Equal("0", BattleSceneManager.instance.labelTimer.text);
+		Assert.False(Fight.Foe.IsFuntional);
+		Assert.Equal(playerWins, GameObject.Find("WinnerLabel") != null);
+		Assert.Equal(!playerWins, GameObject.Find("LoserLabel") != null);
+	}
+
+	[Fact]
+	public void PauseStopsTheFightAndResumeOrRestartGoOn()
+	{
+		BattleSceneManager bsm = Fight.Start("QuickMatch");
+		Player.SetKey(KeyCode.Escape, true);
+		Player.Frame();
+		Player.SetKey(KeyCode.Escape, false);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(GameObject.Find("PausePanel") != null);
+		string timer = bsm.labelTimer.text;
+		Vector3 foe = Fight.Foe.transform.position;
+		Player.Run(3f);
+		Assert.Equal(timer, bsm.labelTimer.text);
+		Assert.Equal(foe, Fight.Foe.transform.position);
+
+		bsm.ResumeGame();
+		Player.Run(2f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.NotEqual(timer, bsm.labelTimer.text);
+
+		// The pause button toggles, and a restart from the pause panel plays at full speed.
+		bsm.PauseGame();
+		bsm.PauseGame();
+		Assert.Equal(1f, Time.timeScale);
+		bsm.PauseGame();
+		bsm.Restart();
+		Player.Run(1f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.NotSame(bsm, BattleSceneManager.instance);
+	}
+}

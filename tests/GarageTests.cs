@@ -1,0 +1,248 @@
+// Issue 6: the garage's jobs, reached through the main menu's buttons as the example's scene wires them.
+using UnityEngine;
+using Xunit;
+using Part = BattlebotUtils.BotPartType;
+
+public class GarageTests : MenuTest
+{
+	static Garage Garage { get { return MainMenu.instance.garage; } }
+
+	static BattlebotUtils.BotInventory Inventory { get { return BattlebotUtils.CurrentBotInventory; } }
+
+	static int Credits { get { return GameKeys.GetPlayerCredits(); } }
+
+	static void OpenGarage()
+	{
+		OpenMenu();
+		Click("GarageButton");
+	}
+
+	static void SaveBot(string name, params string[] weapons)
+	{
+		BattlebotUtils.BotInformation bot = GameKeys.LoadSelectedBattlebot();
+		bot.Name = name;
+		bot.ActivePieces = new string[GameConstants.BotSlotCount];
+		weapons.CopyTo(bot.ActivePieces, 0);
+		GameKeys.SaveBattlebot(BattlebotUtils.BattlebotToString(bot));
+	}
+
+	[Fact]
+	public void OpeningTheGarageShowsTheSavedBotAndItsStats()
+	{
+		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
+		SaveBot("Crusher", "Saw", "Hammer");
+		OpenGarage();
+		Assert.Equal("Crusher", Text("GarageBotName"));
+		// Hammer 40 + saw 6 every 0.25 s; core 300 + wheels 150 + weapons 220 + battery 60 + generator 50.
+		Assert.Equal(new[] { "300", "64", "780" }, new[] { Text("HealthValue"), Text("DamageValue"), Text("WeightValue") });
+		Assert.Equal(0.3f, Garage.botAttributeBars[(int)BattlebotUtils.BotInformationType.health].value, 4);
+		Assert.Equal(0.128f, Garage.botAttributeBars[(int)BattlebotUtils.BotInformationType.damage].value, 4);
+		Assert.Equal(0.78f, Garage.botAttributeBars[(int)BattlebotUtils.BotInformationType.weight].value, 4);
+	}
+
+	[Fact]
+	public void APreviewedCoreIsShownAndCancelBringsBackTheBuild()
+	{
+		OpenGarage();
+		Click("NextPieceButton");
+		Assert.Equal("COREHEAVY", Text("PieceName"));
+		Assert.Equal("450", Text("HealthValue"));
+		Click("CancelViewButton");
+		Assert.Equal("300", Text("HealthValue"));
+		Assert.Equal("CoreBasic", Garage.selected_core.name);
+		Assert.Equal(5000, Credits);
+	}
+
+	[Fact]
+	public void BrowsingTheOwnedWeaponsWrapsAroundTheList()
+	{
+		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
+		OpenGarage();
+		Click("WeaponsButton");
+		Click("NextPieceButton");
+		Assert.Equal("SAW", Text("WeaponName"));
+		Click("NextPieceButton");
+		Assert.Equal("HAMMER", Text("WeaponName"));
+		Click("PreviousPieceButton");
+		Assert.Equal("SAW", Text("WeaponName"));
+	}
+
+	[Fact]
+	public void AWeaponIsFittedOnlyInASlotItFits()
+	{
+		BattlebotUtils.AddToBotInventory("Launcher", Part.active_piece);
+		OpenGarage();
+		Click("WeaponSlot0");
+		Click("NextPieceButton");
+		Click("EquipButton");
+		Assert.Equal("Hammer", Garage.selected_active_pieces[0].name);
+		Click("WeaponSlot1");
+		Click("WeaponItem1");
+		Assert.Equal("Launcher", Garage.selected_active_pieces[1].name);
+	}
+
+	[Fact]
+	public void BuyingFromTheShopTakesThePriceAndAddsThePart()
+	{
+		OpenGarage();
+		Click("WeaponsButton");
+		Click("ShopWeaponItem2");
+		Click("BuyShopWeaponButton");
+		Settle();
+		Assert.Equal(string.Format(Localization.Get("purchase_confirmation"), "SAW", 900), Popup);
+		Click("PopupButton01");
+		Assert.Equal(4100, Credits);
+		Assert.Equal("4100", Text("GarageCredits"));
+		Assert.Equal(new[] { "Hammer", "Saw" }, Inventory.ActivePieces);
+		Assert.Contains(Garage.inventory_active_pieces, p => p.name == "Saw");
+	}
+
+	[Fact]
+	public void BuyingWithTooFewCreditsChangesNothingAndOffersKPS()
+	{
+		GameKeys.SetPlayerCredits(100, true);
+		OpenGarage();
+		Click("WeaponsButton");
+		Click("ShopWeaponItem2");
+		Click("BuyShopWeaponButton");
+		Settle();
+		Assert.Equal(Localization.Get("not_enough_credits"), Popup);
+		Assert.Equal(100, Credits);
+		Assert.Equal(new[] { "Hammer" }, Inventory.ActivePieces);
+
+		Click("PopupButton02");
+		Settle();
+		Assert.True(CurrencyOfferUI.instance.popupCamera.enabled);
+		Assert.False(MenuCamera.enabled);
+		Click("CurrencyOfferCloseButton");
+		Assert.False(CurrencyOfferUI.instance.gameObject.activeSelf);
+		Assert.True(MenuCamera.enabled);
+	}
+
+	[Fact]
+	public void ACoreBoughtFromTheListIsSavedWithoutThePreviewAndLoadsOnTheNextLaunch()
+	{
+		OpenGarage();
+		Click("NextPieceButton");
+		Click("EquipButton");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(2500, Credits);
+		Assert.Equal(new[] { "CoreBasic", "CoreHeavy" }, Inventory.Core);
+		Click("NextPieceButton");
+		Click("SaveButton");
+
+		Relaunch();
+		OpenMenu();
+		Assert.Equal("CoreHeavy", Garage.selected_core.name);
+		Assert.Equal("Hammer", Garage.selected_active_pieces[0].name);
+		Assert.Equal(new[] { "Battery1", "Generator1" }, new[] { Garage.selected_battery.name, Garage.selected_generator.name });
+	}
+
+	[Fact]
+	public void BuyingALockedSlotChargesTheSlotPriceAndOpensIt()
+	{
+		OpenGarage();
+		Click("WeaponSlot2");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(5000 - GameConstants.slotPrice, Credits);
+		Assert.True(Garage.selected_core.CheckSlotAvailable(2));
+		Assert.Equal(0f, Garage.slotSymbols[2].alpha);
+	}
+
+	[Fact]
+	public void SellingAWeaponPaysHalfItsPriceButTheLastOneIsKept()
+	{
+		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
+		SaveBot("Battlebot", "Hammer", "Saw");
+		OpenGarage();
+		Click("WeaponSlot1");
+		Click("SellWeaponButton");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(5450, Credits);
+		Assert.Equal(new[] { "Hammer" }, Inventory.ActivePieces);
+		Assert.Null(GameKeys.LoadSelectedBattlebot().ActivePieces[1]);
+
+		Click("WeaponSlot0");
+		Click("SellWeaponButton");
+		Settle();
+		Click("PopupButton01");
+		Settle();
+		Assert.Equal(Localization.Get("unable_to_sell_all_weapons"), Popup);
+		Assert.Equal(5450, Credits);
+		Assert.Equal(new[] { "Hammer" }, Inventory.ActivePieces);
+	}
+
+	[Fact]
+	public void SellingABatteryPaysHalfItsPriceButTheLastOneIsKept()
+	{
+		BattlebotUtils.AddToBotInventory("Battery2", Part.battery);
+		OpenGarage();
+		Click("BatteryButton");
+		Click("BatteryItem1");
+		Click("SellEngineButton");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(5450, Credits);
+		Assert.Equal(new[] { "Battery1" }, Inventory.Battery);
+		Assert.Equal("Battery1", Garage.selected_battery.name);
+
+		Click("SellEngineButton");
+		Settle();
+		Click("PopupButton01");
+		Settle();
+		Assert.Equal(Localization.Get("unable_to_sell_all_batteries"), Popup);
+		Assert.Equal(5450, Credits);
+		Assert.Equal(new[] { "Battery1" }, Inventory.Battery);
+	}
+
+	[Fact]
+	public void AnUpgradeReplacesThePartForItsPriceButNotFromLevel1InLiteMode()
+	{
+		OpenGarage();
+		Click("BatteryButton");
+		Click("UpgradeButton");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(4400, Credits);
+		Assert.Equal(new[] { "Battery2" }, Inventory.Battery);
+		Assert.Equal("Battery2", Garage.selected_battery.name);
+
+		// Battery2 is at level 1: the trial allows no further upgrade.
+		Garage.CheckUpgrade();
+		Settle();
+		Click("PopupButton01");
+		Settle();
+		Assert.Equal(Localization.Get("trial_upgrade"), Popup);
+		Assert.Equal(4400, Credits);
+		Assert.Equal(new[] { "Battery2" }, Inventory.Battery);
+	}
+
+	[Fact]
+	public void TheSkinChangesAmongTheUnlockedOnesAndIsKept()
+	{
+		for (int i = 0; i < 10; i++) GameKeys.SetCoreVictory("CoreBasic");
+		OpenGarage();
+		Assert.True(GameKeys.CheckUnlockedSkin("CoreBasic", 3));
+		Click("NextSkinButton");
+		Assert.Equal("skin_veteran", Garage.iconSkin.spriteName);
+		Click("NextSkinButton");
+		Assert.Equal("skin_standard", Garage.iconSkin.spriteName);
+		Click("PreviousSkinButton");
+		Assert.Equal("skin_veteran", Garage.iconSkin.spriteName);
+		Assert.Equal(3, GameKeys.GetCoreSkin("CoreBasic"));
+	}
+
+	[Fact]
+	public void RenamingTheBotSavesTheTypedName()
+	{
+		OpenGarage();
+		Click("RenameButton");
+		TextboxManager.instance.SetText("Crusher");
+		Click("TextboxOkButton");
+		Assert.Equal("Crusher", Text("GarageBotName"));
+		Assert.Equal("Crusher", GameKeys.LoadSelectedBattlebot().Name);
+	}
+}
