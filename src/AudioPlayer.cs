@@ -29,12 +29,6 @@ public class AudioPlayer : MonoBehaviour
 		}
 	}
 
-	void Awake()
-	{
-		if(source == null)
-			source = GetComponent<AudioSource>();
-	}
-
 	/// <summary>
 	/// Called just before Play for a sound that follows; a Play without it plays in place.
 	/// </summary>

@@ -64,28 +64,21 @@ public class BattlebotUtils
 	private static string currentBotInventoryString;
 
 	/// <summary>
-	/// The saved inventory; the first time the starter parts are saved. Read again whenever the
-	/// save changed.
+	/// The saved inventory; with none saved (or a bad one) the starter parts are saved. Read again
+	/// whenever the save changed.
 	/// </summary>
 	public static BotInventory CurrentBotInventory
 	{
 		get
 		{
-			if (!GameKeys.HasBotInventory())
-			{
-				SaveInventory(StarterInventory());
-			}
 			string saved = GameKeys.LoadBotInventory();
 			if (currentBotInventory == null || saved != currentBotInventoryString)
 			{
 				currentBotInventory = InventoryFromString(saved);
+				currentBotInventoryString = saved;
 				if (currentBotInventory == null)
 				{
 					SaveInventory(StarterInventory());
-				}
-				else
-				{
-					currentBotInventoryString = saved;
 				}
 			}
 			return currentBotInventory;
@@ -405,10 +398,6 @@ public class BattlebotUtils
 
 	private static BotInventory InventoryFromString(string saved)
 	{
-		if (saved == null)
-		{
-			return null;
-		}
 		string[] fields = saved.Split(FIELD_SEPARATOR);
 		if (fields.Length != 6)
 		{

@@ -9,12 +9,6 @@ public class DragSlot : MonoBehaviour
 	public int slotIndex;
 	public Garage garage;
 
-	void Start()
-	{
-		if(garage == null)
-			garage = FindObjectOfType(typeof(Garage)) as Garage;
-	}
-
 	public void SelectSlot()
 	{
 		garage.OnSelectActiveSlot(slotIndex);

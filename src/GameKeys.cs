@@ -210,11 +210,6 @@ public static class GameKeys
 		Save();
 	}
 
-	public static bool HasBotInventory()
-	{
-		return PlayerPrefs.HasKey(KEY_INVENTORY);
-	}
-
 	public static string LoadBotInventory()
 	{
 		return PlayerPrefs.GetString(KEY_INVENTORY, string.Empty);

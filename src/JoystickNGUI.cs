@@ -12,10 +12,9 @@ public class JoystickNGUI : MonoBehaviour
 	public Vector2 scale = Vector2.one;
 	public bool m_jumpToPressedPosition;
 
-	public Rect touchArea = new Rect(0f, 0f, 0.5f, 1f);
-	public Vector2 center = new Vector2(0.2f, 0.25f);
-	public float radius = 0.15f;
-
+	private Rect touchArea = new Rect(0f, 0f, 0.5f, 1f);
+	private Vector2 center = new Vector2(0.2f, 0.25f);
+	private float radius = 0.15f;
 	private int m_touch = -1;
 	private Vector2 m_origin;
 	private Vector2 m_input;

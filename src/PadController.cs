@@ -9,14 +9,14 @@ using UnityEngine;
 /// </summary>
 public class PadController : MonoBehaviour
 {
-	public const string LEFT_X = "joystick 1 axis X";
-	public const string LEFT_Y = "joystick 1 axis Y";
-	public const string RIGHT_X = "joystick 1 axis 3";
-	public const string RIGHT_Y = "joystick 1 axis 4";
-	public const string DPAD_X = "joystick 1 axis 5";
-	public const string DPAD_Y = "joystick 1 axis 6";
-	public const string LEFT_TRIGGER = "joystick 1 axis 7";
-	public const string RIGHT_TRIGGER = "joystick 1 axis 8";
+	private const string LEFT_X = "joystick 1 axis X";
+	private const string LEFT_Y = "joystick 1 axis Y";
+	private const string RIGHT_X = "joystick 1 axis 3";
+	private const string RIGHT_Y = "joystick 1 axis 4";
+	private const string DPAD_X = "joystick 1 axis 5";
+	private const string DPAD_Y = "joystick 1 axis 6";
+	private const string LEFT_TRIGGER = "joystick 1 axis 7";
+	private const string RIGHT_TRIGGER = "joystick 1 axis 8";
 
 	private ControllerPacket packet = new ControllerPacket();
 

@@ -58,20 +58,16 @@ public class RewardManager : MonoBehaviour
 
 	public void UnlockReward(string piecePath, bool showPopup)
 	{
-		// The longest matching folder wins, in case one folder name starts another.
-		int found = -1;
 		for(int i = 0; i < pathTypes.Length; i++)
 		{
 			string path = GetPath(pathTypes[i]);
-			if(piecePath.StartsWith(path) && (found < 0 || path.Length > GetPath(pathTypes[found]).Length))
-				found = i;
+			if(piecePath.StartsWith(path))
+			{
+				UnlockReward(piecePath.Substring(path.Length), pathTypes[i], showPopup);
+				return;
+			}
 		}
-		if(found < 0)
-		{
-			Debug.LogWarning("RewardManager: no part folder in " + piecePath);
-			return;
-		}
-		UnlockReward(piecePath.Substring(GetPath(pathTypes[found]).Length), pathTypes[found], showPopup);
+		Debug.LogWarning("RewardManager: no part folder in " + piecePath);
 	}
 
 	public void UnlockReward(string prefabName, BattlebotUtils.BotPartType type, bool showPopup)

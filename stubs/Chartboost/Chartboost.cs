@@ -1,4 +1,4 @@
-// Stand-in for the Chartboost SDK (Chartboost, CBLocation, CBImpressionError); no ad network here.
+// Stand-in for the Chartboost SDK (Chartboost, CBLocation, CBImpressionError); no ad network here, shown interstitials are recorded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,31 +7,16 @@ namespace ChartboostSDK
 {
 	public enum CBImpressionError
 	{
-		Internal,
-		InternetUnavailable,
-		NetworkFailure,
-		NoAdFound,
-		SessionNotStarted,
-		UserCancellation
+		NoAdFound
 	}
 
 	public class CBLocation
 	{
-		static Dictionary<string, CBLocation> mLocations = new Dictionary<string, CBLocation>();
 		readonly string mName;
 
 		CBLocation(string name) { mName = name; }
 
-		public static CBLocation locationFromName(string name)
-		{
-			CBLocation location;
-			if (!mLocations.TryGetValue(name, out location))
-			{
-				location = new CBLocation(name);
-				mLocations[name] = location;
-			}
-			return location;
-		}
+		public static CBLocation locationFromName(string name) { return new CBLocation(name); }
 
 		public override string ToString() { return mName; }
 	}
@@ -43,13 +28,9 @@ namespace ChartboostSDK
 
 		// Test switch: when set, rewarded videos complete with this reward instead of failing to load.
 		public static int? RewardForTests = null;
-		public static List<CBLocation> cachedInterstitials = new List<CBLocation>();
 		public static List<CBLocation> shownInterstitials = new List<CBLocation>();
 
-		public static void cacheInterstitial(CBLocation location)
-		{
-			if (!cachedInterstitials.Contains(location)) cachedInterstitials.Add(location);
-		}
+		public static void cacheInterstitial(CBLocation location) { }
 
 		public static void showInterstitial(CBLocation location)
 		{

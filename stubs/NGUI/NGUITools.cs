@@ -5,18 +5,9 @@ public static class NGUITools
 {
 	public static float soundVolume = 1f;
 
-	public static GameObject AddChild(GameObject parent)
-	{
-		return Attach(parent, new GameObject("GameObject"));
-	}
-
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		return Attach(parent, Object.Instantiate(prefab) as GameObject);
-	}
-
-	static GameObject Attach(GameObject parent, GameObject go)
-	{
+		GameObject go = Object.Instantiate(prefab) as GameObject;
 		if (go != null && parent != null)
 		{
 			Transform t = go.transform;

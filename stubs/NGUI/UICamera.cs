@@ -4,17 +4,17 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ControlScheme { Mouse, Touch, Controller }
+	public enum ControlScheme { Controller }
 
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
 	}
 
-	public static List<UICamera> list = new List<UICamera>();
+	static List<UICamera> list = new List<UICamera>();
 	public static UICamera current;
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
-	public static ControlScheme currentScheme = ControlScheme.Mouse;
+	public static ControlScheme currentScheme;
 	static GameObject mSelected;
 
 	public LayerMask eventReceiverMask = -1;

@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted }
+	public enum Movement { Vertical }
 
-	public Movement movement = Movement.Horizontal;
+	public Movement movement;
 	// Size of the clip region, centred on the panel's start position in its parent's space.
 	public Vector2 viewSize = Vector2.zero;
 	bool mStarted;
@@ -39,10 +39,9 @@ public class UIScrollView : MonoBehaviour
 		if (grid == null) return false;
 		int count = grid.ActiveCount();
 		if (count == 0) return false;
-		int perLine = grid.maxPerLine > 0 ? Mathf.Min(count, grid.maxPerLine) : count;
-		int lines = (count + perLine - 1) / perLine;
-		int cols = grid.arrangement == UIGrid.Arrangement.Horizontal ? perLine : lines;
-		int rows = grid.arrangement == UIGrid.Arrangement.Horizontal ? lines : perLine;
+		bool horizontal = grid.arrangement == UIGrid.Arrangement.Horizontal;
+		int cols = horizontal ? count : 1;
+		int rows = horizontal ? 1 : count;
 		// Content rectangle in the parent's space: grid origin cell centred, growing right and down.
 		Vector3 origin = transform.localPosition + transform.InverseTransformPoint(grid.transform.position);
 		float left = origin.x - grid.cellWidth * 0.5f, right = left + cols * grid.cellWidth;

@@ -4,32 +4,21 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public float delay = 0f;
 	public bool ignoreTimeScale = true;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 
 	float mFactor;
 	float mDirection = 1f;
-	float mDelayLeft = -1f;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); Sample(mFactor, false); } }
+	public float tweenFactor { get { return mFactor; } }
 
-	protected void Update()
+	void Update()
 	{
 		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		if (mDelayLeft < 0f) mDelayLeft = delay;
-		if (mDelayLeft > 0f)
-		{
-			mDelayLeft -= delta;
-			if (mDelayLeft > 0f) return;
-			delta = -mDelayLeft;
-			mDelayLeft = 0f;
-		}
 		mFactor = duration > 0f ? Mathf.Clamp01(mFactor + mDirection * delta / duration) : (mDirection > 0f ? 1f : 0f);
-		bool finished = mDirection > 0f ? mFactor >= 1f : mFactor <= 0f;
-		Sample(mFactor, finished);
-		if (!finished) return;
+		OnUpdate(mFactor);
+		if (mDirection > 0f ? mFactor < 1f : mFactor > 0f) return;
 		enabled = false;
 		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 			eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
@@ -38,7 +27,6 @@ public abstract class UITweener : MonoBehaviour
 	public void Play(bool forward)
 	{
 		mDirection = forward ? 1f : -1f;
-		mDelayLeft = -1f;
 		enabled = true;
 	}
 
@@ -49,48 +37,44 @@ public abstract class UITweener : MonoBehaviour
 	public void Toggle()
 	{
 		mDirection = mFactor > 0f ? -1f : 1f;
-		mDelayLeft = -1f;
 		enabled = true;
 	}
 
 	public void ResetToBeginning()
 	{
-		mDelayLeft = -1f;
 		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor, false);
+		OnUpdate(mFactor);
 	}
 
-	public void Sample(float factor, bool isFinished) { OnUpdate(factor, isFinished); }
-
-	protected abstract void OnUpdate(float factor, bool isFinished);
+	protected abstract void OnUpdate(float factor);
 }
 
 public class TweenPosition : UITweener
 {
 	public Vector3 from, to;
 
-	protected override void OnUpdate(float f, bool finished) { transform.localPosition = from * (1f - f) + to * f; }
+	protected override void OnUpdate(float f) { transform.localPosition = from * (1f - f) + to * f; }
 }
 
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one, to = Vector3.one;
 
-	protected override void OnUpdate(float f, bool finished) { transform.localScale = from * (1f - f) + to * f; }
+	protected override void OnUpdate(float f) { transform.localScale = from * (1f - f) + to * f; }
 }
 
 public class TweenRotation : UITweener
 {
 	public Vector3 from, to;
 
-	protected override void OnUpdate(float f, bool finished) { transform.localEulerAngles = from * (1f - f) + to * f; }
+	protected override void OnUpdate(float f) { transform.localEulerAngles = from * (1f - f) + to * f; }
 }
 
 public class TweenAlpha : UITweener
 {
 	public float from = 1f, to = 1f;
 
-	protected override void OnUpdate(float f, bool finished)
+	protected override void OnUpdate(float f)
 	{
 		UIRect rect = GetComponent<UIRect>();
 		if (rect != null) rect.alpha = Mathf.Lerp(from, to, f);

@@ -13,8 +13,6 @@ public abstract class UIRect : MonoBehaviour
 public class UIWidget : UIRect
 {
 	public Color color = Color.white;
-	public int width = 100;
-	public int height = 100;
 
 	public override float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
 
@@ -26,14 +24,12 @@ public class UILabel : UIWidget
 	public string text = "";
 }
 
-public abstract class UIBasicSprite : UIWidget { }
-
-public class UISprite : UIBasicSprite
+public class UISprite : UIWidget
 {
 	public string spriteName;
 }
 
-public class UITexture : UIBasicSprite
+public class UITexture : UIWidget
 {
 	public Texture mainTexture;
 }

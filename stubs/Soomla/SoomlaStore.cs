@@ -11,12 +11,12 @@ namespace Soomla.Store
 
 	public static class SoomlaStore
 	{
-		// Test switch: when true, market purchases are paid and delivered.
+		// Test switch: when true, market purchases of currency packs are paid and delivered.
 		public static bool PayForTests = false;
 
-		static Dictionary<string, VirtualItem> mItems = new Dictionary<string, VirtualItem>();
+		static Dictionary<string, VirtualCurrency> mCurrencies = new Dictionary<string, VirtualCurrency>();
+		static List<VirtualCurrencyPack> mPacks = new List<VirtualCurrencyPack>();
 		static Dictionary<string, int> mBalances = new Dictionary<string, int>();
-		static VirtualCategory[] mCategories = new VirtualCategory[0];
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void Init() { UnityEngine.Player.ResetHook += Reset; }
@@ -25,45 +25,34 @@ namespace Soomla.Store
 		static void Reset()
 		{
 			StoreEvents.OnCurrencyBalanceChanged = delegate { };
-			mItems.Clear();
+			mCurrencies.Clear();
+			mPacks.Clear();
 			mBalances.Clear();
 		}
 
-		public static bool Initialize(IStoreAssets assets)
+		public static void Initialize(IStoreAssets assets)
 		{
-			mItems.Clear();
-			foreach (VirtualCurrency c in assets.GetCurrencies()) mItems[c.ItemId] = c;
-			foreach (VirtualCurrencyPack p in assets.GetCurrencyPacks()) mItems[p.ItemId] = p;
-			foreach (VirtualGood g in assets.GetGoods()) mItems[g.ItemId] = g;
-			mCategories = assets.GetCategories();
-			return true;
+			mCurrencies.Clear();
+			foreach (VirtualCurrency c in assets.GetCurrencies()) mCurrencies[c.ItemId] = c;
+			mPacks = new List<VirtualCurrencyPack>(assets.GetCurrencyPacks());
 		}
 
 		public static void BuyMarketItem(string productId, string payload)
 		{
 			if (!PayForTests) return;
-			foreach (VirtualItem item in mItems.Values)
+			foreach (VirtualCurrencyPack pack in mPacks)
 			{
-				PurchasableVirtualItem p = item as PurchasableVirtualItem;
-				PurchaseWithMarket market = p != null ? p.PurchaseType as PurchaseWithMarket : null;
+				PurchaseWithMarket market = pack.PurchaseType as PurchaseWithMarket;
 				if (market == null || market.ProductId != productId) continue;
-				VirtualCurrencyPack pack = p as VirtualCurrencyPack;
-				if (pack == null) { AddBalance(p.ItemId, 1); return; }
-				VirtualItem currency;
-				if (!mItems.TryGetValue(pack.CurrencyItemId, out currency)) return;
-				int balance = AddBalance(currency.ItemId, pack.CurrencyAmount);
-				if (StoreEvents.OnCurrencyBalanceChanged != null)
-					StoreEvents.OnCurrencyBalanceChanged((VirtualCurrency)currency, balance, pack.CurrencyAmount);
+				VirtualCurrency currency;
+				if (!mCurrencies.TryGetValue(pack.CurrencyItemId, out currency)) return;
+				int balance;
+				mBalances.TryGetValue(currency.ItemId, out balance);
+				balance += pack.CurrencyAmount;
+				mBalances[currency.ItemId] = balance;
+				StoreEvents.OnCurrencyBalanceChanged(currency, balance, pack.CurrencyAmount);
 				return;
 			}
-		}
-
-		static int AddBalance(string itemId, int amount)
-		{
-			int balance;
-			mBalances.TryGetValue(itemId, out balance);
-			mBalances[itemId] = balance + amount;
-			return balance + amount;
 		}
 	}
 }

@@ -14,100 +14,63 @@ namespace Soomla.Store
 
 	public abstract class VirtualItem
 	{
-		public string Name;
-		public string Description;
 		public string ItemId;
 
-		protected VirtualItem(string name, string description, string itemId)
-		{
-			Name = name;
-			Description = description;
-			ItemId = itemId;
-		}
+		protected VirtualItem(string itemId) { ItemId = itemId; }
 	}
 
 	public class VirtualCurrency : VirtualItem
 	{
-		public VirtualCurrency(string name, string description, string itemId) : base(name, description, itemId) { }
+		public VirtualCurrency(string name, string description, string itemId) : base(itemId) { }
 	}
 
-	public abstract class PurchasableVirtualItem : VirtualItem
+	public class VirtualCurrencyPack : VirtualItem
 	{
-		public PurchaseType PurchaseType;
+		internal int CurrencyAmount;
+		internal string CurrencyItemId;
+		internal PurchaseType PurchaseType;
 
-		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId)
+		public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
+			: base(itemId)
 		{
+			CurrencyAmount = currencyAmount;
+			CurrencyItemId = currencyItemId;
 			PurchaseType = purchaseType;
 		}
 	}
 
-	public class VirtualCurrencyPack : PurchasableVirtualItem
+	// Goods are only listed: buying one changes nothing the game reads.
+	public abstract class VirtualGood : VirtualItem
 	{
-		public int CurrencyAmount;
-		public string CurrencyItemId;
-
-		public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
-		{
-			CurrencyAmount = currencyAmount;
-			CurrencyItemId = currencyItemId;
-		}
-	}
-
-	public abstract class VirtualGood : PurchasableVirtualItem
-	{
-		protected VirtualGood(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType) { }
+		protected VirtualGood(string itemId) : base(itemId) { }
 	}
 
 	public class SingleUseVG : VirtualGood
 	{
-		public SingleUseVG(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType) { }
+		public SingleUseVG(string name, string description, string itemId, PurchaseType purchaseType) : base(itemId) { }
 	}
 
 	public class LifetimeVG : VirtualGood
 	{
-		public LifetimeVG(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType) { }
+		public LifetimeVG(string name, string description, string itemId, PurchaseType purchaseType) : base(itemId) { }
 	}
 
 	public class VirtualCategory
 	{
-		public string Name;
-		public List<string> GoodItemIds;
-
-		public VirtualCategory(string name, List<string> goodItemIds)
-		{
-			Name = name;
-			GoodItemIds = goodItemIds;
-		}
+		public VirtualCategory(string name, List<string> goodItemIds) { }
 	}
 
 	public abstract class PurchaseType { }
 
 	public class PurchaseWithMarket : PurchaseType
 	{
-		public string ProductId;
-		public double Price;
+		internal string ProductId;
 
-		public PurchaseWithMarket(string productId, double price)
-		{
-			ProductId = productId;
-			Price = price;
-		}
+		public PurchaseWithMarket(string productId, double price) { ProductId = productId; }
 	}
 
 	public class PurchaseWithVirtualItem : PurchaseType
 	{
-		public string TargetItemId;
-		public int Amount;
-
-		public PurchaseWithVirtualItem(string targetItemId, int amount)
-		{
-			TargetItemId = targetItemId;
-			Amount = amount;
-		}
+		public PurchaseWithVirtualItem(string targetItemId, int amount) { }
 	}
 }

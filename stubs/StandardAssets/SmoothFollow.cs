@@ -3,10 +3,11 @@ using UnityEngine;
 
 public class SmoothFollow : MonoBehaviour
 {
+	const float heightDamping = 2f;
+
 	public Transform target;
 	public float distance = 10f;
 	public float height = 5f;
-	public float heightDamping = 2f;
 	public float rotationDamping = 3f;
 
 	void LateUpdate()

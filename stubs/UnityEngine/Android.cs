@@ -23,13 +23,7 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void Call(string methodName, params object[] args) { Record(methodName, args); }
-
-		public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(className + "." + methodName); }
-
 		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-
-		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(className + "." + methodName); }
 
 		public T GetStatic<T>(string fieldName) { return Result<T>(className + "." + fieldName); }
 

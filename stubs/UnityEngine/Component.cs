@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Component and Behaviour (Unity 4 engine; no engine here).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -13,39 +11,23 @@ namespace UnityEngine
 
 		public Transform transform { get { return (object)_go != null ? _go._transform : null; } }
 
-		public string tag { get { return _go.tag; } set { _go.tag = value; } }
-
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
 
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
 
-		public Component GetComponent(Type type) { return _go.GetComponent(type); }
-
 		public T GetComponent<T>() { return _go.GetComponent<T>(); }
-
-		public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
 
 		public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
 
 		public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(false); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _go.GetComponentsInChildren<T>(includeInactive); }
 
 		public T GetComponentInParent<T>() { return _go.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { _go.SendMessage(methodName); }
 
 		public void SendMessage(string methodName, object value) { _go.SendMessage(methodName, value); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { _go.SendMessage(methodName, options); }
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { _go.SendMessage(methodName, value, options); }
-
-		public void BroadcastMessage(string methodName) { _go.BroadcastMessage(methodName); }
-
-		public void BroadcastMessage(string methodName, object parameter) { _go.BroadcastMessage(methodName, parameter); }
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { _go.BroadcastMessage(methodName, options); }
 
@@ -68,5 +50,5 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+	public enum SendMessageOptions { DontRequireReceiver = 1 }
 }

@@ -3,29 +3,14 @@ namespace UnityEngine
 {
 	public class GUI
 	{
-		static GUISkin current;
-
-		public static GUISkin skin
-		{
-			get { return current ?? (current = new GUISkin()); }
-			set { current = value; }
-		}
-
-		public static void Label(Rect position, string text) { Player.guiLabels.Add(text); }
-
 		public static void Label(Rect position, string text, GUIStyle style) { Player.guiLabels.Add(text); }
 
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
 		{
 			if (Player.guiSliderValue == null) return value;
 			float v = Mathf.Clamp(Player.guiSliderValue.Value, Mathf.Min(leftValue, rightValue), Mathf.Max(leftValue, rightValue));
 			Player.guiSliderValue = null;
 			return v;
-		}
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb)
-		{
-			return HorizontalSlider(position, value, leftValue, rightValue);
 		}
 	}
 
@@ -48,16 +33,12 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption { }
 
-	public class GUIStyle
-	{
-		public string name { get; set; } = "";
-		public int fontSize { get; set; }
-	}
+	public class GUIStyle { }
 
 	public class GUISkin : Object
 	{
-		public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
-		public GUIStyle horizontalSlider { get; set; } = new GUIStyle { name = "horizontalslider" };
-		public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle { name = "horizontalsliderthumb" };
+		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle horizontalSlider { get; set; } = new GUIStyle();
+		public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle();
 	}
 }

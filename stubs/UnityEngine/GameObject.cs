@@ -15,8 +15,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -24,11 +22,6 @@ namespace UnityEngine
 			_transform = (Transform)Player.Create(this, typeof(Transform));
 			_components.Add(_transform);
 			if (!_isAsset) Player.objects.Add(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return _transform; } }
@@ -76,8 +69,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return _transform;
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = Player.Create(this, type);
 			_components.Add(c);
 			if (c is MonoBehaviour) Player.Refresh((MonoBehaviour)c);
@@ -131,29 +123,22 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName) { Send(methodName, null, false, false); }
 
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { Send(methodName, value, true, false); }
 
-		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, false); }
+		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, false); }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options, false); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, false); }
 
-		public void BroadcastMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver, true); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, true); }
 
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, parameter, true, true); }
 
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, true); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, parameter, true, options, true); }
-
-		void Send(string method, object arg, bool hasArg, SendMessageOptions options, bool broadcast)
+		void Send(string method, object arg, bool hasArg, bool broadcast)
 		{
-			bool received = false;
 			foreach (GameObject g in broadcast ? Subtree() : new List<GameObject> { this })
-				if (Player.SendMessageTo(g, method, arg, hasArg)) received = true;
-			if (!received && options == SendMessageOptions.RequireReceiver && Player.verbose)
-				Debug.LogError("SendMessage " + method + " has no receiver on " + name);
+				Player.SendMessageTo(g, method, arg, hasArg);
 		}
 
 		public static GameObject Find(string name)

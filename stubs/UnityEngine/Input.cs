@@ -45,7 +45,6 @@ namespace UnityEngine
 				touchEndNext = !mouse.held.Contains(0);
 				touch.phase = TouchPhase.Began;
 				touch.deltaPosition = Vector2.zero;
-				touch.tapCount = 1;
 			}
 			else if (touchActive && (mouse.up.Contains(0) || touchEndNext))
 			{
@@ -67,27 +66,17 @@ namespace UnityEngine
 			touchActive = touchPresent = touchEndNext = false;
 		}
 
-		public static bool GetKey(KeyCode key) { return keys.held.Contains(key); }
-
 		public static bool GetKeyDown(KeyCode key) { return keys.down.Contains(key); }
 
 		public static bool GetKeyUp(KeyCode key) { return keys.up.Contains(key); }
 
 		public static bool GetButton(string buttonName) { return buttons.held.Contains(buttonName); }
 
-		public static bool GetButtonDown(string buttonName) { return buttons.down.Contains(buttonName); }
-
-		public static bool GetButtonUp(string buttonName) { return buttons.up.Contains(buttonName); }
-
 		public static float GetAxis(string axisName)
 		{
 			float v;
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
-
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
-		public static bool anyKey { get { return keys.held.Count > 0 || buttons.held.Count > 0 || mouse.held.Count > 0; } }
 
 		public static bool anyKeyDown { get { return keys.down.Count > 0 || buttons.down.Count > 0 || mouse.down.Count > 0; } }
 
@@ -109,35 +98,25 @@ namespace UnityEngine
 
 		public static Vector3 acceleration { get { return Player.acceleration; } }
 
-		public static string[] GetJoystickNames() { return (string[])Player.joystickNames.Clone(); }
+		public static string[] GetJoystickNames() { return Player.joystickNames; }
 	}
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Delete = 127,
+		Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
 		KeypadPeriod, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Menu = 319,
-		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5,
-		JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9, JoystickButton10, JoystickButton11,
-		JoystickButton12, JoystickButton13, JoystickButton14, JoystickButton15, JoystickButton16, JoystickButton17,
-		JoystickButton18, JoystickButton19
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Home = 278
 	}
 }

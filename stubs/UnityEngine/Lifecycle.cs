@@ -111,34 +111,27 @@ namespace UnityEngine
 			if (routine != null) b.StartCoroutine(routine);
 		}
 
-		internal static bool Send(MonoBehaviour b, string method)
+		internal static void Send(MonoBehaviour b, string method)
 		{
 			MethodInfo m = FindMethod(b.GetType(), method, false);
-			if (m == null) return false;
-			Call(b, m, null, false);
-			return true;
+			if (m != null) Call(b, m, null, false);
 		}
 
-		// Sends a message to every MonoBehaviour of an active object (disabled ones too, as Unity does); true if one had the method.
-		internal static bool SendMessageTo(GameObject go, string method, object arg, bool hasArg)
+		// Sends a message to every MonoBehaviour of an active object (disabled ones too, as Unity does).
+		internal static void SendMessageTo(GameObject go, string method, object arg, bool hasArg)
 		{
-			if (Object.IsNull(go) || go._isAsset || !go.activeInHierarchy) return false;
-			bool any = false;
+			if (Object.IsNull(go) || go._isAsset || !go.activeInHierarchy) return;
 			foreach (Component c in go._components.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
 				if ((object)b == null || b._destroyed) continue;
 				MethodInfo m = FindMethod(b.GetType(), method, hasArg);
-				if (m == null) continue;
-				any = true;
-				Call(b, m, arg, hasArg);
+				if (m != null) Call(b, m, arg, hasArg);
 			}
-			return any;
 		}
 
 		internal static void Report(Exception e)
 		{
-			errors.Add(e);
 			Console.Error.WriteLine("Exception: " + e);
 			if (throwErrors) ExceptionDispatchInfo.Capture(e).Throw();
 		}
@@ -146,7 +139,7 @@ namespace UnityEngine
 		internal static void Destroy(Object obj, bool now)
 		{
 			if (Object.IsNull(obj)) return;
-			if (obj is Transform) { Debug.LogError("Can't destroy Transform component of '" + obj.name + "'"); return; }
+			if (obj is Transform) return;
 			if (now) DestroyNow(obj);
 			else if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
 		}

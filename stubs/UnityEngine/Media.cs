@@ -8,13 +8,9 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; }
-		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
 		public float aspect { get { return Screen.width * rect.width / Math.Max(1f, Screen.height * rect.height); } }
@@ -23,7 +19,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in FindObjectsOfType<Camera>())
+				foreach (Camera c in FindObjectsOfType(typeof(Camera)))
 					if (c.enabled && c.gameObject.tag == "MainCamera") return c;
 				return null;
 			}
@@ -64,8 +60,6 @@ namespace UnityEngine
 			set { mats = new Material[] { value }; }
 		}
 
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-
 		public Material[] materials
 		{
 			get
@@ -73,10 +67,7 @@ namespace UnityEngine
 				if (mats == null || mats.Length == 0) mats = new Material[] { new Material() };
 				return mats;
 			}
-			set { mats = value; }
 		}
-
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 
 		public Bounds bounds
 		{
@@ -88,50 +79,25 @@ namespace UnityEngine
 		}
 	}
 
-	public class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-	}
+	public class TrailRenderer : Renderer { }
 
 	public class Material : Object
 	{
-		public Material() { }
-
-		public Material(Material source)
-		{
-			name = source.name;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			mainTextureOffset = source.mainTextureOffset;
-			mainTextureScale = source.mainTextureScale;
-		}
-
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		public Texture2D() { }
-
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class AudioClip : Object
 	{
-		public AudioClip() { }
-
 		public AudioClip(float length) { this.length = length; }
-
-		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 
 		public float length { get; set; }
 	}
@@ -145,7 +111,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 
 		public bool isPlaying
 		{
@@ -163,18 +128,10 @@ namespace UnityEngine
 		}
 
 		public void Stop() { playing = false; }
-
-		public void PlayOneShot(AudioClip clip) { }
-
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class AnimationClip : Object
 	{
-		public AnimationClip() { }
-
-		public AnimationClip(float length) { this.length = length; }
-
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 
 		public float length { get; set; }
@@ -191,8 +148,6 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 
 		public float length { get { return clip != null ? clip.length : 0f; } }
-
-		public float time { get { return playing ? (float)((Time.gameTime - started) * speed) : 0f; } }
 
 		internal bool IsPlaying()
 		{
@@ -264,11 +219,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { Play(animation); }
-
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
-		public void Stop() { foreach (AnimationState s in States()) s.playing = false; }
 
 		public void Stop(string name)
 		{
@@ -282,48 +233,28 @@ namespace UnityEngine
 			return s != null && s.IsPlaying();
 		}
 
-		public bool isPlaying { get { return States().Exists(s => s.IsPlaying()); } }
-
 		public IEnumerator GetEnumerator() { return States().GetEnumerator(); }
 	}
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
+		public void Play() { }
 
-		public bool isPlaying { get { return playing && gameObject.activeInHierarchy; } }
-
-		public void Play() { Play(true); }
-
-		public void Play(bool withChildren)
-		{
-			foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new ParticleSystem[] { this })
-				p.playing = true;
-		}
-
-		public void Stop() { Stop(true); }
-
-		public void Stop(bool withChildren)
-		{
-			foreach (ParticleSystem p in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new ParticleSystem[] { this })
-				p.playing = false;
-		}
+		public void Stop() { }
 	}
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum LightType { Directional = 1, Point = 2 }
 
 	public class Light : Behaviour
 	{
 		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 	}
 
 	public static class RenderSettings
 	{
 		public static Color fogColor { get; set; } = Color.white;
 		public static Material skybox { get; set; }
-		public static bool fog { get; set; }
 	}
 }

@@ -28,55 +28,30 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => ReferenceEquals(i.mb, this) && i.method == methodName); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = Player.FindMethod(GetType(), methodName, value != null);
-			if (m == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started");
-				return null;
-			}
-			return Begin(Player.InvokeRaw(this, m, value, value != null) as IEnumerator, methodName);
+			MethodInfo m = Player.FindMethod(GetType(), methodName, false);
+			if (m == null) return null;
+			return Begin(Player.InvokeRaw(this, m, null, false) as IEnumerator);
 		}
 
-		Coroutine Begin(IEnumerator routine, string method)
+		Coroutine Begin(IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = this, method = method, root = routine };
-			if (routine == null) { co.done = true; return co; }
-			if (!_go.activeInHierarchy)
-			{
-				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-				co.done = true;
-				return co;
-			}
+			Coroutine co = new Coroutine { owner = this };
+			if (routine == null || !_go.activeInHierarchy) { co.done = true; return co; }
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Step(co);
 			return co;
 		}
 
-		public void StopCoroutine(string methodName) { Stop(c => c.method == methodName); }
-
-		public void StopCoroutine(IEnumerator routine) { Stop(c => c.root == routine); }
-
-		public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
-
-		public void StopAllCoroutines() { Stop(c => true); }
-
-		void Stop(Predicate<Coroutine> match)
-		{
-			foreach (Coroutine c in coroutines)
-				if (ReferenceEquals(c.owner, this) && match(c)) c.done = true;
-		}
-
 		internal void StopAll()
 		{
 			CancelInvoke();
-			StopAllCoroutines();
+			foreach (Coroutine c in coroutines)
+				if (ReferenceEquals(c.owner, this)) c.done = true;
 		}
 
 		static void Step(Coroutine co)
@@ -112,7 +87,6 @@ namespace UnityEngine
 				if (!invokes.Remove(i) || i.mb._destroyed || i.mb._dying) continue;
 				MethodInfo m = Player.FindMethod(i.mb.GetType(), i.method, false);
 				if (m != null) Player.Call(i.mb, m, null, false);
-				else if (Player.verbose) Debug.LogError("Trying to Invoke method: " + i.method + " couldn't be called.");
 			}
 		}
 
@@ -131,20 +105,16 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal string method;
-		internal IEnumerator root;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal int waitFrame;
@@ -152,10 +122,5 @@ namespace UnityEngine
 		internal Coroutine waitFor;
 	}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-
-		public float progress { get { return 1f; } }
-	}
+	public class AsyncOperation { }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 	public static class Network
 	{
-		internal const int ToOthers = -1, ToAll = -2, ToServer = -3;
+		internal const int ToOthers = -1, ToServer = -3;
 		const byte Welcome = 1, Refuse = 2, Rpc = 3, Spawn = 4, State = 5, Bye = 6, Event = 100, Closed = 101;
 		// Messages carry the sender's loaded level; one for a level this copy has not loaded yet waits (up to HoldSeconds) until it has.
 		const double HoldSeconds = 5, ConnectTimeout = 5, CloseTimeout = 2;
@@ -72,7 +72,6 @@ namespace UnityEngine
 		}
 
 		public static bool isServer { get { return server; } }
-		public static bool isClient { get { return client; } }
 		public static double time { get { return wall.Elapsed.TotalSeconds; } }
 		public static NetworkPlayer player { get { return new NetworkPlayer(me); } }
 		public static NetworkPlayer[] connections { get { return peers.ConvertAll(p => new NetworkPlayer(p.index)).ToArray(); } }
@@ -154,8 +153,7 @@ namespace UnityEngine
 				Allocate(v, id, me);
 				w.Write(id);
 			}
-			if (path == null) Debug.LogError("Network.Instantiate: '" + prefab.name + "' is not a registered resource, so the others do not get it");
-			else Route(w, ToOthers, me);
+			if (path != null) Route(w, ToOthers, me);
 			return copy;
 		}
 
@@ -218,63 +216,41 @@ namespace UnityEngine
 
 		internal static void SendRpc(NetworkView view, string name, int target, object[] args)
 		{
-			if (!server && !client)
-			{
-				Debug.LogError("Can't send RPC function since no connection was started: " + name);
-				return;
-			}
+			if (!server && !client) return;
 			BinaryWriter w = Header(Rpc, target);
 			w.Write(IdOf(view));
 			w.Write(name);
 			w.Write(args.Length);
 			foreach (object a in args)
-			{
-				if (WriteArg(w, a)) continue;
-				Debug.LogError("RPC " + name + ": an argument of type " + (a == null ? "null" : a.GetType().Name) + " can't be sent");
-				return;
-			}
+				if (!WriteArg(w, a)) return;
 			bool onlyHere = target == me || target == ToServer && server;
-			if (!onlyHere) Route(w, target, me);
-			if (onlyHere || target == ToAll) Invoke(view, name, args, new NetworkMessageInfo(player, time, view));
+			if (onlyHere) Invoke(view, name, args, new NetworkMessageInfo(player));
+			else Route(w, target, me);
 		}
 
+		// The game's RPCs send ints and strings only; an RPC with another argument is not sent.
 		static bool WriteArg(BinaryWriter w, object a)
 		{
 			if (a is int) { w.Write('i'); w.Write((int)a); }
-			else if (a is float) { w.Write('f'); w.Write((float)a); }
 			else if (a is string || a == null) { w.Write('s'); w.Write((string)a ?? ""); }
-			else if (a is bool) { w.Write('b'); w.Write((bool)a); }
-			else if (a is Vector3) { w.Write('v'); Write(w, (Vector3)a); }
-			else if (a is Quaternion) { w.Write('q'); Write(w, (Quaternion)a); }
-			else if (a is NetworkPlayer) { w.Write('p'); w.Write(((NetworkPlayer)a).index); }
 			else return false;
 			return true;
 		}
 
 		static object ReadArg(BinaryReader r)
 		{
-			switch (r.ReadChar())
-			{
-				case 'i': return r.ReadInt32();
-				case 'f': return r.ReadSingle();
-				case 's': return r.ReadString();
-				case 'b': return r.ReadBoolean();
-				case 'v': return ReadVector(r);
-				case 'q': return ReadQuaternion(r);
-				default: return new NetworkPlayer(r.ReadInt32());
-			}
+			if (r.ReadChar() == 'i') return r.ReadInt32();
+			return r.ReadString();
 		}
 
 		// Calls the method of that name on every script of the view's object; a trailing NetworkMessageInfo parameter gets the info.
 		static void Invoke(NetworkView view, string name, object[] args, NetworkMessageInfo info)
 		{
-			bool any = false;
 			foreach (Component c in view.gameObject._components.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
 				MethodInfo m = (object)b == null || b._destroyed ? null : Method(b.GetType(), name, args.Length);
 				if (m == null) continue;
-				any = true;
 				ParameterInfo[] ps = m.GetParameters();
 				object[] call = new object[ps.Length];
 				for (int i = 0; i < ps.Length; i++)
@@ -287,7 +263,6 @@ namespace UnityEngine
 				catch (TargetInvocationException e) { if (!(e.InnerException is EndOfStreamException)) Player.Report(e.InnerException); }
 				catch (ArgumentException e) { Player.Report(e); }
 			}
-			if (!any && name != "OnSerializeNetworkView") Debug.LogError("RPC call failed: no method " + name + " on " + view.name);
 		}
 
 		static MethodInfo Method(Type type, string name, int argc)
@@ -307,20 +282,10 @@ namespace UnityEngine
 
 		// ---- state synchronization ----
 
-		// An observed Transform sends its pose; with a script (or nothing) observed, the object's scripts' OnSerializeNetworkView run.
+		// The object's scripts' OnSerializeNetworkView write the state on the owner and read it back on the others.
 		static void Serialize(NetworkView v, BitStream s, NetworkMessageInfo info)
 		{
-			Transform t = v.observed as Transform;
-			if ((object)t == null)
-			{
-				if (v.observed is MonoBehaviour || (object)v.observed == null) Invoke(v, "OnSerializeNetworkView", new object[] { s }, info);
-				return;
-			}
-			Vector3 p = t.position;
-			Quaternion q = t.rotation;
-			s.Serialize(ref p);
-			s.Serialize(ref q);
-			if (s.isReading) { t.position = p; t.rotation = q; }
+			Invoke(v, "OnSerializeNetworkView", new object[] { s }, info);
 		}
 
 		static void SendStates()
@@ -328,9 +293,9 @@ namespace UnityEngine
 			views.RemoveAll(x => x._destroyed);
 			foreach (NetworkView v in views.ToArray())
 			{
-				if (v._destroyed || v._go._isAsset || !v.enabled || !v._go.activeInHierarchy || v.stateSynchronization == NetworkStateSynchronization.Off || !IsMine(v)) continue;
+				if (v._destroyed || v._go._isAsset || !v.enabled || !v._go.activeInHierarchy || !IsMine(v)) continue;
 				BitStream s = new BitStream();
-				Serialize(v, s, new NetworkMessageInfo(player, time, v));
+				Serialize(v, s, new NetworkMessageInfo(player));
 				byte[] bytes = s.ToArray();
 				if (bytes.Length == 0) continue;
 				BinaryWriter w = Header(State, ToOthers);
@@ -375,7 +340,7 @@ namespace UnityEngine
 		static void Route(byte[] raw, int target, int sender)
 		{
 			foreach (Peer p in peers.ToArray())
-				if (client || p.index != sender && (target == ToOthers || target == ToAll || target == p.index)) Send(p, raw);
+				if (client || p.index != sender && (target == ToOthers || target == p.index)) Send(p, raw);
 		}
 
 		static void Close(Peer p)
@@ -535,8 +500,7 @@ namespace UnityEngine
 		{
 			if (m.kind == Event)
 			{
-				if (m.arg != null) Player.SendToAll(m.name, m.arg);
-				else Player.SendToAll(m.name);
+				Player.SendToAll(m.name, m.arg, m.arg != null);
 				return;
 			}
 			if (m.kind == Closed)
@@ -544,7 +508,7 @@ namespace UnityEngine
 				peers.Remove(m.from);
 				Close(m.from);
 				if (client) client = false;
-				else if (server) Player.SendToAll("OnPlayerDisconnected", new NetworkPlayer(m.from.index));
+				else if (server) Player.SendToAll("OnPlayerDisconnected", new NetworkPlayer(m.from.index), true);
 				return;
 			}
 			if (server && m.target != ToServer && m.target != me) Route(m.raw, m.target, m.sender);
@@ -558,8 +522,7 @@ namespace UnityEngine
 					string name = r.ReadString();
 					object[] args = new object[r.ReadInt32()];
 					for (int i = 0; i < args.Length; i++) args[i] = ReadArg(r);
-					if (v == null) Debug.LogError("RPC " + name + ": no NetworkView with that view ID here");
-					else Invoke(v, name, args, new NetworkMessageInfo(new NetworkPlayer(m.sender), m.arrived, v));
+					if (v != null) Invoke(v, name, args, new NetworkMessageInfo(new NetworkPlayer(m.sender)));
 				}
 				else if (m.kind == Spawn)
 				{
@@ -567,7 +530,7 @@ namespace UnityEngine
 					Vector3 pos = ReadVector(r);
 					Quaternion rot = ReadQuaternion(r);
 					Object prefab = Resources.Load(path);
-					if (prefab == null) { Debug.LogError("Network.Instantiate: no resource at '" + path + "'"); return; }
+					if (prefab == null) return;
 					NetworkView[] vs = ObjectOf(Object.Instantiate(prefab, pos, rot)).GetComponentsInChildren<NetworkView>(true);
 					int n = r.ReadInt32();
 					for (int i = 0; i < n && i < vs.Length; i++) Allocate(vs[i], r.ReadInt32(), m.sender);
@@ -576,10 +539,10 @@ namespace UnityEngine
 				{
 					NetworkView v = FindView(r.ReadInt32());
 					byte[] bytes = r.ReadBytes(r.ReadInt32());
-					if (v != null && !IsMine(v)) Serialize(v, new BitStream(bytes), new NetworkMessageInfo(new NetworkPlayer(m.sender), m.arrived, v));
+					if (v != null && !IsMine(v)) Serialize(v, new BitStream(bytes), new NetworkMessageInfo(new NetworkPlayer(m.sender)));
 				}
 			}
-			catch (EndOfStreamException) { Debug.LogError("Network: a message was cut short"); }
+			catch (EndOfStreamException) { }
 		}
 
 		static void Pace()

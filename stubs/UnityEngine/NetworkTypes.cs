@@ -1,21 +1,20 @@
-// Stand-in for Unity 4's legacy networking types: NetworkView, NetworkPlayer, NetworkViewID, NetworkMessageInfo, BitStream, RPC, MasterServer and their enums.
+// Stand-in for Unity 4's legacy networking types: NetworkView, NetworkPlayer, NetworkMessageInfo, BitStream, RPC, MasterServer and their enums.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum RPCMode { Server = 0, Others = 1, All = 2, OthersBuffered = 5, AllBuffered = 6 }
-	public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1, Unreliable = 2 }
+	public enum RPCMode { Server = 0, Others = 1 }
 
 	public enum NetworkConnectionError
 	{
-		InternalDirectConnectFailed = -5, EmptyConnectTarget = -4, IncorrectParameters = -3, CreateSocketOrThreadFailure = -2,
+		EmptyConnectTarget = -4, CreateSocketOrThreadFailure = -2,
 		AlreadyConnectedToAnotherServer = -1, NoError = 0, ConnectionFailed = 15, TooManyConnectedPlayers = 18
 	}
 
 	public enum ConnectionTesterStatus
 	{
-		Error = -2, Undetermined = -1, PublicIPIsConnectable = 2, PublicIPPortBlocked = 3, PublicIPNoServerStarted = 4
+		Error = -2, PublicIPIsConnectable = 2, PublicIPNoServerStarted = 4
 	}
 
 	[AttributeUsage(AttributeTargets.Method)]
@@ -37,30 +36,13 @@ namespace UnityEngine
 		public override string ToString() { return index.ToString(); }
 	}
 
-	public struct NetworkViewID
-	{
-		internal int id;
-		internal NetworkViewID(int id) { this.id = id; }
-		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
-		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
-		public override bool Equals(object o) { return o is NetworkViewID && ((NetworkViewID)o).id == id; }
-		public override int GetHashCode() { return id; }
-		public override string ToString() { return "ViewID " + id; }
-	}
-
 	public struct NetworkMessageInfo
 	{
 		NetworkPlayer from;
-		double time;
-		NetworkView view;
-
-		internal NetworkMessageInfo(NetworkPlayer sender, double timestamp, NetworkView networkView) { from = sender; time = timestamp; view = networkView; }
 
 		// The stand-in's own: lets a caller (e.g. a test) make the info an RPC receives.
-		public NetworkMessageInfo(NetworkPlayer sender) : this(sender, Network.time, null) { }
+		public NetworkMessageInfo(NetworkPlayer sender) { from = sender; }
 		public NetworkPlayer sender { get { return from; } }
-		public double timestamp { get { return time; } }
-		public NetworkView networkView { get { return view; } }
 	}
 
 	// Written by the owner's OnSerializeNetworkView, read back in the same order on the others.
@@ -72,9 +54,7 @@ namespace UnityEngine
 		internal BitStream() { writer = new BinaryWriter(new MemoryStream()); }
 		internal BitStream(byte[] data) { reader = new BinaryReader(new MemoryStream(data)); }
 		public bool isWriting { get { return writer != null; } }
-		public bool isReading { get { return reader != null; } }
 		internal byte[] ToArray() { return ((MemoryStream)writer.BaseStream).ToArray(); }
-		public void Serialize(ref bool value) { if (writer != null) writer.Write(value); else value = reader.ReadBoolean(); }
 		public void Serialize(ref int value) { if (writer != null) writer.Write(value); else value = reader.ReadInt32(); }
 		public void Serialize(ref float value) { if (writer != null) writer.Write(value); else value = reader.ReadSingle(); }
 
@@ -96,18 +76,13 @@ namespace UnityEngine
 
 	public class NetworkView : Behaviour
 	{
-		public Component observed;
-		public NetworkStateSynchronization stateSynchronization = NetworkStateSynchronization.ReliableDeltaCompressed;
-		public int group;
 		public NetworkView() { Network.Register(this); }
-		public NetworkViewID viewID { get { return new NetworkViewID(Network.IdOf(this)); } }
 		public bool isMine { get { return Network.IsMine(this); } }
 		public NetworkPlayer owner { get { return Network.OwnerOf(this); } }
 
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
-			int target = mode == RPCMode.Server ? Network.ToServer : mode == RPCMode.All || mode == RPCMode.AllBuffered ? Network.ToAll : Network.ToOthers;
-			Network.SendRpc(this, name, target, args);
+			Network.SendRpc(this, name, mode == RPCMode.Server ? Network.ToServer : Network.ToOthers, args);
 		}
 
 		public void RPC(string name, NetworkPlayer target, params object[] args) { Network.SendRpc(this, name, target.index, args); }
@@ -121,8 +96,6 @@ namespace UnityEngine
 
 	public sealed class HostData
 	{
-		public string gameName, guid;
-		public string[] ip;
-		public int port;
+		public string guid;
 	}
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
 			set { Component c = this as Component; if ((object)c != null && (object)c._go != null) c._go.name = value; else _name = value; }
 		}
 
-		public int GetInstanceID() { return _id; }
-
 		internal static bool IsNull(Object o) { return (object)o == null || o._destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -90,12 +88,6 @@ namespace UnityEngine
 			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
 			return (Object[])arr;
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{

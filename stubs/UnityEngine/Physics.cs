@@ -7,9 +7,6 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 1 << 2;
-		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		// Boxes this close count as touching, so a body resting on a floor stays in contact; wheels reach this much past their suspension.
 		const float Slack = 0.01f, WheelSlack = 0.1f;
@@ -76,13 +73,13 @@ namespace UnityEngine
 
 		// ---- queries ----
 
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, float distance, int layerMask)
 		{
 			RaycastHit hit;
 			return Raycast(ray, out hit, distance, layerMask);
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			bool any = false;
@@ -95,11 +92,11 @@ namespace UnityEngine
 			return any;
 		}
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in Active())
-				if ((layerMask & (1 << c.gameObject.layer)) != 0 && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
+				if ((c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
 			return found.ToArray();
 		}
 
@@ -115,21 +112,6 @@ namespace UnityEngine
 			hit.distance = d;
 			hit.point = ray.GetPoint(d);
 			hit.collider = c;
-			hit.normal = -ray.direction;
-			if (!inside)
-			{
-				Vector3 local = hit.point - b.center;
-				int axis = 0;
-				float best = -1f;
-				for (int i = 0; i < 3; i++)
-				{
-					float f = b.extents[i] > 1e-6f ? Math.Abs(local[i]) / b.extents[i] : 1f;
-					if (f > best) { best = f; axis = i; }
-				}
-				Vector3 n = Vector3.zero;
-				n[axis] = local[axis] >= 0f ? 1f : -1f;
-				hit.normal = n;
-			}
 			return true;
 		}
 
@@ -137,7 +119,7 @@ namespace UnityEngine
 		internal static bool GroundRay(WheelCollider w, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
-			Ray ray = new Ray(w.worldCenter, -w.transform.up);
+			Ray ray = new Ray(w.transform.position, -w.transform.up);
 			float reach = w.radius + w.suspensionDistance + WheelSlack;
 			Rigidbody own = null;
 			bool any = false, ownKnown = false;
@@ -163,7 +145,7 @@ namespace UnityEngine
 			foreach (Rigidbody r in bodies.ToArray())
 			{
 				if (!Live(r)) continue;
-				if (r.isKinematic || !ReferenceEquals(Carrier(r), r)) r.a = r.dv = r.alpha = Vector3.zero;
+				if (r.isKinematic || !ReferenceEquals(Carrier(r), r)) r.a = r.alpha = Vector3.zero;
 				else Integrate(r, dt);
 			}
 			List<Collider> all = Active();
@@ -175,10 +157,9 @@ namespace UnityEngine
 
 		static void Integrate(Rigidbody r, float dt)
 		{
-			Vector3 v = r.velocity + (r.a + (r.useGravity ? gravity : Vector3.zero)) * dt + r.dv;
+			Vector3 v = r.velocity + (r.a + (r.useGravity ? gravity : Vector3.zero)) * dt;
 			Vector3 w = r.angularVelocity + r.alpha * dt;
-			r.a = r.dv = r.alpha = Vector3.zero;
-			v *= Mathf.Clamp01(1f - r.drag * dt);
+			r.a = r.alpha = Vector3.zero;
 			w *= Mathf.Clamp01(1f - r.angularDrag * dt);
 			v = FreePosition(r, v);
 			RigidbodyConstraints k = r.constraints;
@@ -210,7 +191,6 @@ namespace UnityEngine
 			{
 				if (!Live(j) || j.broken || (j.breakForce > 0f && j.breakTorque > 0f)) continue;
 				j.broken = true;
-				Player.SendMessageTo(j.gameObject, "OnJointBreak", j.breakForce, true);
 				Object.Destroy(j);
 			}
 		}
@@ -361,12 +341,8 @@ namespace UnityEngine
 		{
 			Bounds a = self.bounds, b = other.bounds;
 			Vector3 lo = Vector3.Max(a.min, b.min), hi = Vector3.Min(a.max, b.max);
-			Rigidbody rs = Carrier(self.attachedRigidbody), ro = Carrier(other.attachedRigidbody);
-			Vector3 vs = (object)rs != null ? rs.velocity : Vector3.zero, vo = (object)ro != null ? ro.velocity : Vector3.zero;
-			Vector3 push;
-			Penetration(a, b, out push);
-			ContactPoint cp = new ContactPoint { point = (lo + hi) * 0.5f, normal = push.normalized, thisCollider = self, otherCollider = other };
-			return new Collision { collider = other, rigidbody = other.attachedRigidbody, relativeVelocity = vo - vs, contacts = new ContactPoint[] { cp } };
+			ContactPoint cp = new ContactPoint { point = (lo + hi) * 0.5f };
+			return new Collision { collider = other, contacts = new ContactPoint[] { cp } };
 		}
 	}
 }

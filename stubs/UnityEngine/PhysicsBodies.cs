@@ -4,20 +4,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { }
 
 	[Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
 		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezeAll = 126
 	}
 
 	public class Rigidbody : Component
 	{
 		public float mass = 1f;
-		public float drag;
 		public float angularDrag = 0.05f;
 		public bool isKinematic;
 		public bool useGravity = true;
@@ -25,49 +24,30 @@ namespace UnityEngine
 		public Vector3 angularVelocity;
 		public RigidbodyConstraints constraints;
 		Vector3 com;
-		// Forces wait for the next fixed step, as in Unity: a = acceleration, dv = instant velocity change, alpha = angular acceleration.
-		internal Vector3 a, dv, alpha;
+		// Forces wait for the next fixed step, as in Unity: a = acceleration, alpha = angular acceleration.
+		internal Vector3 a, alpha;
 		public Rigidbody() { Physics.Register(this); }
 		public Vector3 centerOfMass { get { return com; } set { com = value; } }
 		public Vector3 worldCenterOfMass { get { return transform.position + transform.rotation * com; } }
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-		public void AddForce(Vector3 force, ForceMode mode)
+		public void AddForce(Vector3 force)
 		{
-			if (isKinematic) return;
-			float m = mass > 0f ? mass : 1f;
-			switch (mode)
-			{
-				case ForceMode.Force: a += force / m; break;
-				case ForceMode.Acceleration: a += force; break;
-				case ForceMode.Impulse: dv += force / m; break;
-				default: dv += force; break;
-			}
+			if (!isKinematic) a += force / (mass > 0f ? mass : 1f);
 		}
-
-		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force)); }
 
 		// Plain: the inertia is taken as the mass about every axis.
-		public void AddTorque(Vector3 torque)
+		public void AddRelativeTorque(Vector3 torque)
 		{
-			if (!isKinematic) alpha += torque / (mass > 0f ? mass : 1f);
+			if (!isKinematic) alpha += transform.TransformDirection(torque) / (mass > 0f ? mass : 1f);
 		}
-
-		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque)); }
 
 		// Force falls off linearly to zero at the radius, measured to the nearest point of the body's boxes.
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
-			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-		}
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-		{
 			float dist = Vector3.Distance(ClosestPointOnBounds(explosionPosition), explosionPosition);
 			if (explosionRadius > 0f && dist > explosionRadius) return;
-			Vector3 dir = (worldCenterOfMass - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
+			Vector3 dir = (worldCenterOfMass - explosionPosition).normalized;
 			if (dir == Vector3.zero) dir = Vector3.up;
-			AddForce(dir * explosionForce * (explosionRadius > 0f ? 1f - dist / explosionRadius : 1f), mode);
+			AddForce(dir * explosionForce * (explosionRadius > 0f ? 1f - dist / explosionRadius : 1f));
 		}
 
 		public Vector3 ClosestPointOnBounds(Vector3 position)
@@ -127,8 +107,6 @@ namespace UnityEngine
 				return new Bounds(t.position + r * Vector3.Scale(c, scale), ext * 2f);
 			}
 		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 	}
 
 	public class BoxCollider : Collider
@@ -140,14 +118,12 @@ namespace UnityEngine
 
 	public class WheelCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public float suspensionDistance = 0.1f;
-		public float mass = 1f;
 		public JointSpring suspensionSpring;
 		public WheelFrictionCurve forwardFriction;
 		public WheelFrictionCurve sidewaysFriction;
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (radius * 2f); }
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = Vector3.one * (radius * 2f); }
 		public bool isGrounded { get { WheelHit hit; return GetGroundHit(out hit); } }
 
 		// A ray from the wheel's centre down its own axis against other solid boxes, radius + suspension long (plus a little slack).
@@ -157,19 +133,13 @@ namespace UnityEngine
 			RaycastHit h;
 			if (!enabled || !Physics.GroundRay(this, out h)) return false;
 			hit.point = h.point;
-			hit.normal = h.normal;
-			hit.collider = h.collider;
 			return true;
 		}
-
-		internal Vector3 worldCenter { get { return transform.position + transform.rotation * Vector3.Scale(center, transform.lossyScale); } }
 	}
 
 	public struct WheelHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
-		public Collider collider;
 	}
 
 	public struct WheelFrictionCurve
@@ -189,7 +159,6 @@ namespace UnityEngine
 		public float breakForce = float.PositiveInfinity;
 		public float breakTorque = float.PositiveInfinity;
 		public Vector3 axis = Vector3.right;
-		public Vector3 anchor;
 		internal bool broken;
 		public Joint() { Physics.Register(this); }
 	}
@@ -203,28 +172,21 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point;
-		public Vector3 normal;
-		public Collider thisCollider, otherCollider;
 	}
 
 	public class Collision
 	{
-		public Vector3 relativeVelocity;
 		public Collider collider;
-		public Rigidbody rigidbody;
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct LayerMask
@@ -241,13 +203,6 @@ namespace UnityEngine
 		{
 			int l;
 			return layerName != null && layers.TryGetValue(layerName, out l) ? l : -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			foreach (KeyValuePair<string, int> kv in layers)
-				if (kv.Value == layer) return kv.Key;
-			return "";
 		}
 
 		public static implicit operator int(LayerMask mask) { return mask.value; }

@@ -9,16 +9,13 @@ namespace UnityEngine
 	{
 		public static float frameTime = 1f / 30f;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool verbose;
 		public static bool throwErrors;
 		public static bool quitRequested;
-		public static string lastUrl;
 		public static int unloadCount;
 		public static string guiClick;
 		public static float? guiSliderValue;
 		public static List<string> guiLabels = new List<string>();
 		public static List<string> javaCalls = new List<string>();
-		public static List<Exception> errors = new List<Exception>();
 		public static Vector3 acceleration;
 		public static string[] joystickNames = new string[0];
 
@@ -62,13 +59,11 @@ namespace UnityEngine
 			Screen.height = 480;
 			RenderSettings.fogColor = Color.white;
 			RenderSettings.skybox = null;
-			GUI.skin = null;
 			Application.loadedLevelName = "";
 			PlayerPrefs.loaded = false;
 			frameTime = 1f / 30f;
 			platform = RuntimePlatform.Android;
 			quitRequested = false;
-			lastUrl = null;
 			unloadCount = 0;
 			guiClick = null;
 			guiSliderValue = null;
@@ -77,7 +72,6 @@ namespace UnityEngine
 			acceleration = Vector3.zero;
 			joystickNames = new string[0];
 			if (ResetHook != null) ResetHook();
-			errors.Clear();
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -164,11 +158,7 @@ namespace UnityEngine
 			Input.mouse.Set(0, down);
 		}
 
-		public static void SendToAll(string method) { SendToAll(method, null, false); }
-
-		public static void SendToAll(string method, object arg) { SendToAll(method, arg, true); }
-
-		static void SendToAll(string method, object arg, bool hasArg)
+		internal static void SendToAll(string method, object arg, bool hasArg)
 		{
 			foreach (GameObject go in objects.ToArray())
 				if (!go._destroyed && go.activeInHierarchy) SendMessageTo(go, method, arg, hasArg);

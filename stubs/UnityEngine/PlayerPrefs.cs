@@ -80,15 +80,11 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
-
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 
 		public static float GetFloat(string key, float defaultValue)
 		{
@@ -96,25 +92,10 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-
 		public static string GetString(string key, string defaultValue)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-		}
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key)) Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Write();
 		}
 
 		public static void Save() { if (loaded) Write(); }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Resources (Unity 4 engine; no asset files here): returns what the host registered.
-using System;
-
 namespace UnityEngine
 {
 	public static class Resources
@@ -9,12 +7,6 @@ namespace UnityEngine
 		{
 			Object o;
 			return Player.resources.TryGetValue(path.Replace('\\', '/'), out o) && o ? o : null;
-		}
-
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o = Load(path);
-			return systemTypeInstance.IsInstanceOfType(o) ? o : null;
 		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path) as T; }

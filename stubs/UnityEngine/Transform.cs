@@ -76,27 +76,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return _children[index]; }
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t._parent)
-				if (ReferenceEquals(t, parent)) return true;
-			return false;
-		}
-
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform c in t._children)
-					if (c.name == part) { next = c; break; }
-				if (next == null) return null;
-				t = next;
-			}
-			return t;
-		}
-
 		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -117,13 +96,9 @@ namespace UnityEngine
 
 		public void Translate(Vector3 translation) { position += TransformDirection(translation); }
 
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
 		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -131,14 +106,6 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 d = worldPosition - position;
-			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d);
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		static Vector3 Div(Vector3 a, Vector3 b)
 		{
