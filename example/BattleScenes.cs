@@ -314,7 +314,7 @@ static class BattleScenes
 	}
 
 	// A challenger; pieces fill the active slots from the front (null leaves a slot empty).
-	static BotInformationPrefab Bot(string name, string core, string battery, string generator, int skin, params string[] pieces)
+	public static BotInformationPrefab Bot(string name, string core, string battery, string generator, int skin, params string[] pieces)
 	{
 		BotInformationPrefab bot = Make.Add<BotInformationPrefab>(name);
 		bot.Name = name;

@@ -133,21 +133,10 @@ static partial class MenuScenes
 	{
 		return Player.MakeAsset(() =>
 		{
-			GameObject go = Make.Go(name);
-			BotInformationPrefab bot = go.AddComponent<BotInformationPrefab>();
-			bot.Name = name;
+			BotInformationPrefab bot = BattleScenes.Bot(name, core, battery, generator, skin, pieces);
 			bot.BuilderName = builder;
 			bot.LadderScore = score;
-			bot.Core = core;
-			bot.MovementSystem = "Wheels";
-			bot.ActivePieces = new string[5];
-			for (int i = 0; i < pieces.Length && i < 5; i++) bot.ActivePieces[i] = pieces[i];
-			bot.PassivePieces = new string[5];
-			bot.Battery = battery;
-			bot.Generator = generator;
-			bot.Armors = new string[0];
-			bot.skin = skin;
-			return go;
+			return bot.gameObject;
 		}).GetComponent<BotInformationPrefab>();
 	}
 
