@@ -135,7 +135,7 @@ static class Program
 		var now = new Dictionary<string, string>();
 		foreach (UILabel label in (UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
 		{
-			if (!label.enabled || string.IsNullOrEmpty(label.text)) continue;
+			if (!label.enabled || string.IsNullOrEmpty(label.text) || !Visible(label.transform)) continue;
 			string key = Path(label.transform);
 			now[key] = label.text;
 			string old;
@@ -143,6 +143,17 @@ static class Program
 				Console.WriteLine("  " + key + ": " + label.text.Replace("\n", " / "));
 		}
 		shownLabels = now;
+	}
+
+	// A widget faded out by its own or a parent's alpha is not seen.
+	static bool Visible(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			UIRect rect = t.GetComponent<UIRect>();
+			if (rect != null && rect.alpha < 0.01f) return false;
+		}
+		return true;
 	}
 
 	static string Path(Transform t)
