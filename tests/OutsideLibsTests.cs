@@ -1,6 +1,5 @@
-// Issue 3: jobs of the game's code that rest on the outside-library stand-ins (NGUI, localization, Soomla store).
+// Issue 3: jobs of the game's code that rest on the outside-library stand-ins (NGUI, localization; the store is in StoreAdsTests).
 using System.Collections.Generic;
-using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -118,27 +117,6 @@ public class OutsideLibsTests : GameTest
 		finally
 		{
 			Localization.language = "English";
-		}
-	}
-
-	[Fact]
-	public void KpsPackAddsNothingUnpaidAndFiveThousandCreditsWhenPaid()
-	{
-		Player.Build(() => new GameObject("Store").AddComponent<RumbleStoreEventHandler>());
-		Player.Frame();
-		int credits = GameKeys.GetPlayerCredits();
-		try
-		{
-			SoomlaStore.BuyMarketItem(RumbleStoreAssets.KPS_5000_PACK_PRODUCT_ID, string.Empty);
-			Assert.Equal(credits, GameKeys.GetPlayerCredits());
-
-			SoomlaStore.PayForTests = true;
-			SoomlaStore.BuyMarketItem(RumbleStoreAssets.KPS_5000_PACK_PRODUCT_ID, string.Empty);
-			Assert.Equal(credits + 5000, GameKeys.GetPlayerCredits());
-		}
-		finally
-		{
-			SoomlaStore.PayForTests = false;
 		}
 	}
 }
