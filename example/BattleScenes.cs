@@ -135,7 +135,7 @@ static class BattleScenes
 		pauseGroup.tweens = new UITweener[] { pauseAlpha };
 		bsm.pauseTweenGroup = pauseGroup;
 		Make.Label("PauseTitle", pause.transform, "PAUSED");
-		Button("ResumeButton", pause.transform, "Resume", managerGo, "ResumeGame").AddComponent<UIKeyNavigation>().startsSelected = true;
+		Button("ResumeButton", pause.transform, "Resume", managerGo, "ResumeGame").AddComponent<UIKeyNavigation>();
 		Button("RestartButton", pause.transform, "Restart", managerGo, "Restart");
 		Button("QuitButton", pause.transform, "Quit", managerGo, "QuitGame");
 		Make.Label("VolumeMasterLabel", pause.transform, "Volume");

@@ -293,7 +293,6 @@ static partial class MenuScenes
 		GameObject ladderPanel = Make.Go("LadderPanel", root.transform);
 		LadderUIManager ladderUI = ladderPanel.AddComponent<LadderUIManager>();
 		ladderUI.draggablePanel = Make.Add<UIScrollView>("LadderScroll", ladderPanel.transform);
-		ladderUI.draggablePanel.movement = UIScrollView.Movement.Vertical;
 		UIGrid ladderGrid = Make.Add<UIGrid>("LadderGrid", ladderUI.draggablePanel.transform);
 		ladderGrid.arrangement = UIGrid.Arrangement.Vertical;
 		ladderGrid.cellHeight = 60f;

@@ -57,7 +57,4 @@ public class UIGrid : MonoBehaviour
 
 public class UIDragScrollView : MonoBehaviour { }
 
-public class UIKeyNavigation : MonoBehaviour
-{
-	public bool startsSelected;
-}
+public class UIKeyNavigation : MonoBehaviour { }

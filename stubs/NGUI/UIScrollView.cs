@@ -3,9 +3,6 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Vertical }
-
-	public Movement movement;
 	// Size of the clip region, centred on the panel's start position in its parent's space.
 	public Vector2 viewSize = Vector2.zero;
 	bool mStarted;
