@@ -15,26 +15,11 @@ static class BattleScenes
 		}
 	}
 
-	public static GameObject Button(string name, Transform parent, string caption, GameObject target, string method)
-	{
-		// MenuScenes.ClickCall stands in for NGUI's UIButtonMessage.
-		GameObject go = Make.Button(name, parent, caption);
-		MenuScenes.ClickCall click = go.AddComponent<MenuScenes.ClickCall>();
-		click.target = target;
-		click.method = method;
-		return go;
-	}
-
 	static GameObject Group(string name, Transform parent, bool active)
 	{
 		GameObject go = Make.Go(name, parent);
 		go.SetActive(active);
 		return go;
-	}
-
-	static void SetPrivate(object target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}
 
 	static void Battle()
@@ -52,7 +37,7 @@ static class BattleScenes
 		follow.distance = 200f;
 		follow.height = 60f;
 		camGo.AddComponent<AutoRotate>().rotation = new Vector3(0f, 15f, 0f);
-		SetPrivate(bsm, "battleCameraTransform", camGo.transform);
+		MenuScenes.SetPrivate(bsm, "battleCameraTransform", camGo.transform);
 		GameObject pivotGo = Make.Go("CameraPivot");
 		TweenRotation showOff = pivotGo.AddComponent<TweenRotation>();
 		showOff.from = new Vector3(0f, -30f, 0f);
@@ -82,7 +67,7 @@ static class BattleScenes
 		Transform ui = uiCam.transform;
 		GameObject hudGo = Make.Go("HUD", ui);
 		UIPanel hud = hudGo.AddComponent<UIPanel>();
-		SetPrivate(bsm, "hudPanel", hud);
+		MenuScenes.SetPrivate(bsm, "hudPanel", hud);
 		TweenAlpha hudAlpha = hudGo.AddComponent<TweenAlpha>();
 		hudAlpha.from = 0f;
 		hudAlpha.to = 1f;
@@ -94,7 +79,7 @@ static class BattleScenes
 		bsm.EnergyBars = new UISlider[] { Make.Bar<UISlider>("PlayerEnergy", h), Make.Bar<UISlider>("ChallengerEnergy", h) };
 		bsm.botNames = new UILabel[] { Make.Label("PlayerName", h), Make.Label("ChallengerName", h) };
 		bsm.labelTimer = Make.Label("Timer", h);
-		bsm.labelPause = Button("PauseButton", h, "II", managerGo, "PauseGame").GetComponentInChildren<UILabel>();
+		bsm.labelPause = MenuScenes.Button("PauseButton", h, "II", managerGo, "PauseGame").GetComponentInChildren<UILabel>();
 
 		GameObject weapons = Make.Go("WeaponButtons", h);
 		bsm.activationButtonsGroup = weapons;
@@ -135,9 +120,9 @@ static class BattleScenes
 		pauseGroup.tweens = new UITweener[] { pauseAlpha };
 		bsm.pauseTweenGroup = pauseGroup;
 		Make.Label("PauseTitle", pause.transform, "PAUSED");
-		Button("ResumeButton", pause.transform, "Resume", managerGo, "ResumeGame").AddComponent<UIKeyNavigation>();
-		Button("RestartButton", pause.transform, "Restart", managerGo, "Restart");
-		Button("QuitButton", pause.transform, "Quit", managerGo, "QuitGame");
+		MenuScenes.Button("ResumeButton", pause.transform, "Resume", managerGo, "ResumeGame").AddComponent<UIKeyNavigation>();
+		MenuScenes.Button("RestartButton", pause.transform, "Restart", managerGo, "Restart");
+		MenuScenes.Button("QuitButton", pause.transform, "Quit", managerGo, "QuitGame");
 		Make.Label("VolumeMasterLabel", pause.transform, "Volume");
 		bsm.sliderVolumeMaster = Make.Bar<UISlider>("VolumeMaster", pause.transform);
 		Make.Label("VolumeMusicLabel", pause.transform, "Music");
@@ -158,17 +143,17 @@ static class BattleScenes
 		Make.Label("WinnerLabel", post.resultWinner.transform, "YOU WIN!");
 		post.resultLoser = Group("Loser", p, false);
 		Make.Label("LoserLabel", post.resultLoser.transform, "YOU LOSE");
-		post.retryButton = Button("RetryButton", post.resultLoser.transform, "Retry", managerGo, "Restart");
+		post.retryButton = MenuScenes.Button("RetryButton", post.resultLoser.transform, "Retry", managerGo, "Restart");
 		post.retryButton.AddComponent<UIKeyNavigation>();
-		Button("MenuButton", post.resultLoser.transform, "Menu", managerGo, "QuitGame");
+		MenuScenes.Button("MenuButton", post.resultLoser.transform, "Menu", managerGo, "QuitGame");
 		post.continueGroup = Group("Continue", p, false);
-		Button("ContinueButton", post.continueGroup.transform, "Continue", managerGo, "AdvanceTournment").AddComponent<UIKeyNavigation>();
+		MenuScenes.Button("ContinueButton", post.continueGroup.transform, "Continue", managerGo, "AdvanceTournment").AddComponent<UIKeyNavigation>();
 		post.rewardCreditsGroup = Group("RewardCredits", p, false);
 		post.labelCreditsReward = Make.Label("CreditsReward", post.rewardCreditsGroup.transform);
 		post.rewardPieceGroup = Group("RewardPiece", p, false);
 		post.rewardPieceIcon = Make.Sprite("PieceIcon", post.rewardPieceGroup.transform);
 		post.labelPieceRewardName = Make.Label("PieceName", post.rewardPieceGroup.transform);
-		post.openMarketButton = Button("MarketButton", p, "Get the full game", post.gameObject, "OpenMarketURL");
+		post.openMarketButton = MenuScenes.Button("MarketButton", p, "Get the full game", post.gameObject, "OpenMarketURL");
 		post.openMarketButton.SetActive(false);
 		post.audioCongratulation = Make.Clip("congratulation", 2f);
 

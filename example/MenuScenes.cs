@@ -74,7 +74,7 @@ static partial class MenuScenes
 
 	// ---- helpers ----
 
-	static GameObject Button(string name, Transform parent, string caption, GameObject target, string method)
+	public static GameObject Button(string name, Transform parent, string caption, GameObject target, string method)
 	{
 		GameObject go = Make.Button(name, parent, caption);
 		ClickCall click = go.AddComponent<ClickCall>();
@@ -115,7 +115,7 @@ static partial class MenuScenes
 		return label;
 	}
 
-	static void SetPrivate(object target, string field, object value)
+	public static void SetPrivate(object target, string field, object value)
 	{
 		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}

@@ -31,6 +31,17 @@ public abstract class GameTest : IDisposable
 		Player.Frame();
 	}
 
+	// As the example's "click", a player's tap: press, release and click a named active object, then a frame.
+	protected static void Click(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		Assert.True(go != null, "no active object named " + name);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Player.Frame();
+	}
+
 	protected static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));

@@ -15,17 +15,6 @@ public class LadderDuelTests : GameTest
 		Load(GameConstants.mainMenuSceneName);
 	}
 
-	// As the player's tap on a button: press, release, click.
-	internal static void Click(string name)
-	{
-		GameObject go = GameObject.Find(name);
-		Assert.True(go != null, "no active object " + name);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Player.Frame();
-	}
-
 	internal static string Label(string name)
 	{
 		return GameObject.Find(name).GetComponent<UILabel>().text;

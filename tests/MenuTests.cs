@@ -7,17 +7,6 @@ using Xunit;
 // The menu's way in, shared with GarageTests.
 public abstract class MenuTest : GameTest
 {
-	// As the example's "click": press, release and click a named active object, then a frame.
-	protected static void Click(string name)
-	{
-		GameObject go = GameObject.Find(name);
-		Assert.True(go != null, "no active object named " + name);
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Player.Frame();
-	}
-
 	// A popup shows three frames after it is asked for.
 	protected static void Settle() { Player.Run(0.2f); }
 

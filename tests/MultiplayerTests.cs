@@ -29,14 +29,6 @@ public class MultiplayerTests : GameTest, IDisposable
 	static bool PopupShown { get { return PopupManager.instance.popupCamera.enabled; } }
 	static string Popup { get { return PopupManager.instance.labelMessage.text; } }
 
-	static void Click(string name)
-	{
-		GameObject go = GameObject.Find(name);
-		Assert.True(go != null, "no active object named " + name);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Player.Frame();
-	}
-
 	// Frames until the condition holds (the network answers on the wall clock), at most 5 s.
 	static bool Until(Func<bool> condition)
 	{

@@ -25,7 +25,7 @@ public class StoreAdsTests : GameTest
 	static void OpenCurrencyOffer()
 	{
 		Load(GameConstants.mainMenuSceneName);
-		LadderDuelTests.Click("KPSButton");
+		Click("KPSButton");
 		Player.Frame();
 	}
 
@@ -39,14 +39,14 @@ public class StoreAdsTests : GameTest
 			OpenCurrencyOffer();
 			int credits = GameKeys.GetPlayerCredits();
 
-			LadderDuelTests.Click("BuyPack01Button");
+			Click("BuyPack01Button");
 			Assert.Equal(credits, GameKeys.GetPlayerCredits());
 
 			// Paid: each pack adds its own amount (the change, not the store's balance).
 			SoomlaStore.PayForTests = true;
-			LadderDuelTests.Click("BuyPack01Button");
+			Click("BuyPack01Button");
 			Assert.Equal(credits + 5000, GameKeys.GetPlayerCredits());
-			LadderDuelTests.Click("BuyPack02Button");
+			Click("BuyPack02Button");
 			Assert.Equal(credits + 20000, GameKeys.GetPlayerCredits());
 			Assert.Equal((credits + 20000).ToString(), LadderDuelTests.Label("CreditsLabel"));
 		}
@@ -85,7 +85,7 @@ public class StoreAdsTests : GameTest
 		Assert.Equal("main_menu", Chartboost.shownInterstitials[menuAds].ToString());
 
 		// The post-match screen within 50 s of the menu's interstitial: none.
-		LadderDuelTests.Click("TournamentButton");
+		Click("TournamentButton");
 		Player.Run(6f);
 		LadderDuelTests.KnockOutChallenger();
 		Player.Run(1f);
@@ -94,7 +94,7 @@ public class StoreAdsTests : GameTest
 
 		// The next match's post-match screen, past the 50 s: shown.
 		Player.Run(50f - Time.realtimeSinceStartup);
-		LadderDuelTests.Click("ContinueButton");
+		Click("ContinueButton");
 		Player.Run(6f);
 		LadderDuelTests.KnockOutChallenger();
 		Player.Run(1f);
@@ -112,14 +112,14 @@ public class StoreAdsTests : GameTest
 			OpenCurrencyOffer();
 			int credits = GameKeys.GetPlayerCredits();
 
-			LadderDuelTests.Click("WatchVideoButton");
+			Click("WatchVideoButton");
 			Player.Run(0.2f);
 			Assert.Equal("Failed to load video. NoAdFound", LadderDuelTests.Label("PopupMessage"));
 			Assert.Equal(credits, GameKeys.GetPlayerCredits());
 
 			// The second call must not attach the handlers again.
 			Chartboost.RewardForTests = 250;
-			LadderDuelTests.Click("WatchVideoButton");
+			Click("WatchVideoButton");
 			Assert.Equal(credits + 250, GameKeys.GetPlayerCredits());
 		}
 		finally
