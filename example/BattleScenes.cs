@@ -32,7 +32,7 @@ static class BattleScenes
 		GameObject camGo = Make.Go("BattleCamera");
 		camGo.tag = "MainCamera";
 		camGo.transform.position = new Vector3(0f, 60f, -200f);
-		camGo.AddComponent<Camera>().farClipPlane = 3000f;
+		camGo.AddComponent<Camera>();
 		SmoothFollow follow = camGo.AddComponent<SmoothFollow>();
 		follow.distance = 200f;
 		follow.height = 60f;
@@ -200,7 +200,6 @@ static class BattleScenes
 		EnvironmentManager env = root.AddComponent<EnvironmentManager>();
 		Material sky = new Material();
 		sky.name = night ? "SkyNight" : "SkyDay";
-		sky.color = night ? new Color(0.05f, 0.05f, 0.15f) : new Color(0.5f, 0.7f, 1f);
 		env.skybox = sky;
 		Transform t = root.transform;
 
@@ -237,7 +236,6 @@ static class BattleScenes
 		Light sun = Parts.Node("DirectionalLight", t, new Vector3(0f, 100f, 0f), new Vector3(50f, -30f, 0f)).gameObject.AddComponent<Light>();
 		sun.type = LightType.Directional;
 		sun.color = night ? new Color(0.3f, 0.35f, 0.6f) : new Color(1f, 0.95f, 0.85f);
-		sun.intensity = night ? 0.4f : 1f;
 	}
 
 	static void Solid(string name, Transform parent, int layer, Vector3 pos, Vector3 size)

@@ -184,8 +184,7 @@ static class Parts
 		p.positions = positions;
 		p.energyConsumptionPassive = -0.1f;
 		Body(go, 2f);
-		HingeJoint joint = go.AddComponent<HingeJoint>();
-		joint.axis = Vector3.right;
+		go.AddComponent<HingeJoint>();
 		Box(go, Vector3.zero, new Vector3(2f, 1f, 1f), false);
 		return p;
 	}
@@ -218,8 +217,6 @@ static class Parts
 		Body(arm.gameObject, 5f);
 		HingeJoint hinge = arm.gameObject.AddComponent<HingeJoint>();
 		hinge.connectedBody = go.GetComponent<Rigidbody>();
-		hinge.axis = Vector3.right;
-		hinge.useSpring = true;
 		JointSpring spring = hinge.spring;
 		spring.spring = 5000f;
 		spring.damper = 50f;

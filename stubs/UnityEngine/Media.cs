@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public int cullingMask { get; set; } = -1;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
@@ -83,7 +82,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
 	}
@@ -249,7 +247,6 @@ namespace UnityEngine
 	{
 		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
 	}
 
 	public static class RenderSettings

@@ -158,7 +158,6 @@ namespace UnityEngine
 		public Rigidbody connectedBody;
 		public float breakForce = float.PositiveInfinity;
 		public float breakTorque = float.PositiveInfinity;
-		public Vector3 axis = Vector3.right;
 		internal bool broken;
 		public Joint() { Physics.Register(this); }
 	}
@@ -166,7 +165,6 @@ namespace UnityEngine
 	public class HingeJoint : Joint
 	{
 		public JointSpring spring;
-		public bool useSpring;
 	}
 
 	public struct ContactPoint
