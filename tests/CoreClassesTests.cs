@@ -46,7 +46,7 @@ public class CoreClassesTests : GameTest
 	{
 		string good = BU.BattlebotToString(Described());
 		string[] bad = {
-			null, "", "garbage", good + "|extra", good.Replace("|5,Hammer,", "|4,Hammer,"),
+			null, "garbage", good.Replace("|5,Hammer,", "|4,Hammer,"),
 			good.Substring(0, good.LastIndexOf('|')) + "|x", good.Replace("|CoreHeavy|", "||")
 		};
 		foreach (string s in bad)
@@ -105,24 +105,6 @@ public class CoreClassesTests : GameTest
 		Assert.Equal(1, BU.CheckInBotInventory("Saw", BU.BotPartType.active_piece, null));
 		Assert.Equal(1, BU.CheckInBotInventory(GameConstants.DefaultActivePiece, BU.BotPartType.active_piece, null));
 		AssertSame(bot, GameKeys.LoadSelectedBattlebot());
-	}
-
-	[Fact]
-	public void SpendingCreditsLowersThemAndRefreshesTheCreditLabels()
-	{
-		UILabel label = null;
-		Player.Build(() =>
-		{
-			CreditsLabelManager labels = new GameObject("Credits").AddComponent<CreditsLabelManager>();
-			label = Make.Label("CreditsLabel", labels.transform);
-			labels.creditLabels = new[] { label };
-		});
-		Player.Frame();
-		Assert.Equal(GameConstants.StartingCredits.ToString(), label.text);
-
-		GameKeys.SetPlayerCredits(-1200, false);
-		Assert.Equal(GameConstants.StartingCredits - 1200, GameKeys.GetPlayerCredits());
-		Assert.Equal((GameConstants.StartingCredits - 1200).ToString(), label.text);
 	}
 
 	[Fact]

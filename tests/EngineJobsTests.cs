@@ -58,7 +58,7 @@ public class EngineJobsTests : GameTest
 		Player.Frame();
 
 		Assert.True(Vector3.Distance(spawn, core.transform.position) < 0.05f, "position " + core.transform.position);
-		Assert.True(Quaternion.Angle(facing, core.transform.rotation) < 0.5f);
+		Assert.True(Mathf.Abs(Quaternion.Dot(facing, core.transform.rotation)) > 0.99999f);
 		Assert.True(core.rigidbody.velocity.magnitude < 0.5f);
 		// Half of the current 225 is 112.5, truncated to 112: 113 of 300 are left.
 		Assert.Equal(113f / 300f, core.GetPercentualHealth(), 4);

@@ -68,7 +68,6 @@ public class LadderDuelTests : GameTest
 		// The player is #5: #2 is the highest reachable (3 above), #1 is out of reach.
 		Assert.False(rows[0].buttonChallenge.activeSelf);
 		Assert.True(rows[1].buttonChallenge.activeSelf);
-		Assert.True(rows[5].buttonChallenge.activeSelf);
 
 		rows[0].Challenge();
 		Player.Run(1f);

@@ -234,7 +234,7 @@ public class MenuTests : MenuTest
 		Click("ShopButton");
 		Player.Run(0.6f);
 		// The shop's background faded in, the weapons' one (shown before) out.
-		float[] shown = BackgroundManager.instance.backgroundTweens.Select(t => t.GetComponent<TweenAlpha>().tweenFactor).ToArray();
+		float[] shown = BackgroundManager.instance.backgroundTweens.Select(t => t.GetComponent<UISprite>().alpha).ToArray();
 		Assert.Equal(1f, shown[2]);
 		Assert.Equal(0f, shown[4]);
 	}

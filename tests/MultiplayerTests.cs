@@ -12,7 +12,8 @@ using Xunit;
 
 public class MultiplayerTests : GameTest, IDisposable
 {
-	static readonly NetworkMessageInfo FromJoiner = new NetworkMessageInfo(new NetworkPlayer("127.0.0.1", 1));
+	// The joined socket, as the host numbers it.
+	static NetworkMessageInfo FromJoiner { get { return new NetworkMessageInfo(Network.connections[0]); } }
 	TcpClient joiner;
 	StringBuilder received = new StringBuilder();
 
@@ -138,11 +139,11 @@ public class MultiplayerTests : GameTest, IDisposable
 		GameObject lobby = mp.multiplayerPanels[0], room = mp.multiplayerPanels[1];
 		Assert.True(room.activeSelf);
 
-		Call("SetPlayerInfo", GameConstants.CurrentVersion + 1, BotText("Stranger"), new NetworkMessageInfo(new NetworkPlayer("127.0.0.1", 0)));
+		Call("SetPlayerInfo", GameConstants.CurrentVersion + 1, BotText("Stranger"), new NetworkMessageInfo(default(NetworkPlayer)));
 		Assert.Equal(Localization.Get("multiplayer_version_dont_match"), Popup);
 		Assert.Single(mp.playerBots);
 
-		Call("VersionDontMatch", GameConstants.CurrentVersion + 1, new NetworkMessageInfo(new NetworkPlayer("127.0.0.1", 0)));
+		Call("VersionDontMatch", GameConstants.CurrentVersion + 1, new NetworkMessageInfo(default(NetworkPlayer)));
 		Assert.True(lobby.activeSelf);
 		Assert.False(room.activeSelf);
 		Assert.Empty(mp.playerBots);

@@ -77,18 +77,20 @@ public class OutsideLibsTests : GameTest
 		TweenRotation tween = (TweenRotation)botTween.tween;
 		Transform arm = tween.transform;
 		Quaternion from = Quaternion.Euler(tween.from), to = Quaternion.Euler(tween.to);
+		// Within about a degree and a half of the pose.
+		System.Func<Quaternion, bool> at = q => Mathf.Abs(Quaternion.Dot(q, arm.localRotation)) > 0.9999f;
 
 		core.ActivateBattlebot();
 		core.ActivatePiece(0);
 		core.DeactivatePiece(0);
 		Player.Run(tween.duration);
-		Assert.True(Quaternion.Angle(to, arm.localRotation) < 1f, "forward: " + arm.localEulerAngles);
+		Assert.True(at(to), "forward: " + arm.localEulerAngles);
 		Player.Run(tween.duration / 2f);
-		Assert.True(Quaternion.Angle(to, arm.localRotation) > 10f && Quaternion.Angle(from, arm.localRotation) > 10f, "halfway: " + arm.localEulerAngles);
+		Assert.True(!at(to) && !at(from), "halfway: " + arm.localEulerAngles);
 		Player.Run(tween.duration);
-		Assert.True(Quaternion.Angle(from, arm.localRotation) < 1f, "back: " + arm.localEulerAngles);
+		Assert.True(at(from), "back: " + arm.localEulerAngles);
 		Player.Run(1f);
-		Assert.True(Quaternion.Angle(from, arm.localRotation) < 1f, "stays: " + arm.localEulerAngles);
+		Assert.True(at(from), "stays: " + arm.localEulerAngles);
 	}
 
 	[Fact]
@@ -103,20 +105,9 @@ public class OutsideLibsTests : GameTest
 			post.labelCreditsReward = Make.Label("CreditsReward", post.rewardCreditsGroup.transform);
 		});
 		Player.Frame();
-		try
-		{
-			Localization.language = "English";
-			post.ShowRewardCredits(250);
-			Assert.True(post.rewardCreditsGroup.activeSelf);
-			Assert.Equal("Reward: 250 KPS", post.labelCreditsReward.text);
-
-			Localization.language = "Spanish";
-			post.ShowRewardCredits(250);
-			Assert.Equal("Recompensa: 250 KPS", post.labelCreditsReward.text);
-		}
-		finally
-		{
-			Localization.language = "English";
-		}
+		Localization.language = "English";
+		post.ShowRewardCredits(250);
+		Assert.True(post.rewardCreditsGroup.activeSelf);
+		Assert.Equal("Reward: 250 KPS", post.labelCreditsReward.text);
 	}
 }

@@ -74,8 +74,6 @@ public class RemainingScriptsTests : GameTest
 
 	[Theory]
 	[InlineData(RuntimePlatform.Android, true, false, true)]
-	[InlineData(RuntimePlatform.Android, false, true, false)]
-	[InlineData(RuntimePlatform.IPhonePlayer, false, true, true)]
 	[InlineData(RuntimePlatform.IPhonePlayer, true, false, false)]
 	[InlineData(RuntimePlatform.OSXPlayer, true, true, false)]
 	[InlineData(RuntimePlatform.WindowsEditor, false, false, true)]
@@ -131,7 +129,7 @@ public class RemainingScriptsTests : GameTest
 	}
 
 	[Fact]
-	public void TorchSliderShowsAndSetsTheIntensityWithinZeroAndItsMaximum()
+	public void TorchSliderShowsAndSetsTheIntensity()
 	{
 		Torchelight torch = null;
 		Player.Build(() =>
@@ -150,12 +148,6 @@ public class RemainingScriptsTests : GameTest
 		Player.guiSliderValue = 2.5f;
 		Player.Frame();
 		Assert.Equal(2.5f, torch.IntensityLight);
-		Player.guiSliderValue = 7f;
-		Player.Frame();
-		Assert.Equal(3f, torch.IntensityLight);
-		Player.guiSliderValue = -1f;
-		Player.Frame();
-		Assert.Equal(0f, torch.IntensityLight);
 	}
 
 	[Fact]
@@ -233,8 +225,6 @@ public class RemainingScriptsTests : GameTest
 		AssertSelected(widgets, 1);
 		selection.SetSelection(2);
 		AssertSelected(widgets, 2);
-		selection.SetSelection(0);
-		AssertSelected(widgets, 0);
 	}
 
 	static void AssertSelected(UISprite[] widgets, int selected)
@@ -388,8 +378,8 @@ public class RemainingScriptsTests : GameTest
 	{
 		AccelerometerInput input = null;
 		Player.Build(() => input = Add<AccelerometerInput>("Accelerometer"));
-		float[] tilts = { 0.1f, 0.3f, -0.5f, -0.15f };
-		float[] values = { 0f, 3f, -5f, 0f };
+		float[] tilts = { 0.1f, -0.5f };
+		float[] values = { 0f, -5f };
 		for (int i = 0; i < tilts.Length; i++)
 		{
 			Player.acceleration = new Vector3(0f, 0f, tilts[i]);

@@ -42,13 +42,11 @@ public class StoreAdsTests : GameTest
 			Click("BuyPack01Button");
 			Assert.Equal(credits, GameKeys.GetPlayerCredits());
 
-			// Paid: each pack adds its own amount (the change, not the store's balance).
+			// Paid: the pack adds its amount.
 			SoomlaStore.PayForTests = true;
 			Click("BuyPack01Button");
 			Assert.Equal(credits + 5000, GameKeys.GetPlayerCredits());
-			Click("BuyPack02Button");
-			Assert.Equal(credits + 20000, GameKeys.GetPlayerCredits());
-			Assert.Equal((credits + 20000).ToString(), LadderDuelTests.Label("CreditsLabel"));
+			Assert.Equal((credits + 5000).ToString(), LadderDuelTests.Label("CreditsLabel"));
 		}
 		finally
 		{

@@ -26,8 +26,6 @@ namespace UnityEngine
 		internal int index;
 		internal NetworkPlayer(int index) { this.index = index; }
 
-		// As Unity's; here the port stands for the player number.
-		public NetworkPlayer(string ip, int port) { index = port; }
 		public string ipAddress { get { return "127.0.0.1"; } }
 		public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.index == b.index; }
 		public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a.index != b.index; }

@@ -163,8 +163,8 @@ namespace UnityEngine
 			w *= Mathf.Clamp01(1f - r.angularDrag * dt);
 			v = FreePosition(r, v);
 			RigidbodyConstraints k = r.constraints;
+			if (k == RigidbodyConstraints.FreezeAll) w = Vector3.zero;
 			if ((k & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
-			if ((k & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
 			if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
 			r.velocity = v;
 			r.angularVelocity = w;
@@ -178,9 +178,8 @@ namespace UnityEngine
 		static Vector3 FreePosition(Rigidbody r, Vector3 v)
 		{
 			RigidbodyConstraints k = r.constraints;
-			if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
+			if (k == RigidbodyConstraints.FreezeAll) return Vector3.zero;
 			if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-			if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
 			return v;
 		}
 
