@@ -3,6 +3,9 @@ using UnityEngine;
 
 static class Make
 {
+	// The NGUI reference font every label uses; FontSwitcher sets its replacement.
+	public static UIFont font;
+
 	public static GameObject Go(string name, Transform parent = null, int layer = 0)
 	{
 		GameObject go = new GameObject(name);
@@ -25,7 +28,13 @@ static class Make
 	{
 		UILabel label = Add<UILabel>(name, parent);
 		label.text = text;
+		label.bitmapFont = font;
 		return label;
+	}
+
+	public static UIFont Font(string name)
+	{
+		return Player.MakeAsset(() => Add<UIFont>(name).gameObject).GetComponent<UIFont>();
 	}
 
 	public static UISprite Sprite(string name, Transform parent, string spriteName = "")

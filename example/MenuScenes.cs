@@ -66,6 +66,10 @@ static partial class MenuScenes
 
 	public static void Register()
 	{
+		// The fonts: the labels' reference font, and one a language in Resources for FontSwitcher.
+		Make.font = Make.Font("GameFont");
+		foreach (string language in Localization.knownLanguages)
+			Player.RegisterResource(language + "Font", Make.Font(language + "Font").gameObject);
 		Player.RegisterScene("LanguageSelection", LanguageSelection);
 		Player.RegisterScene("InitializationScene", Initialization);
 		Player.RegisterScene(GameConstants.mainMenuSceneName, MainMenuScene);
@@ -149,6 +153,7 @@ static partial class MenuScenes
 		manager.popupCamera = Make.UiCamera("LanguageCamera", root.transform, "UI");
 
 		FontSwitcher fonts = Make.Add<FontSwitcher>("FontSwitcher", root.transform);
+		fonts.referenceFont = Make.font;
 		string[] languages = Localization.knownLanguages;
 		fonts.fontNames = new string[languages.Length];
 		for (int i = 0; i < languages.Length; i++) fonts.fontNames[i] = languages[i] + "Font";
@@ -158,7 +163,6 @@ static partial class MenuScenes
 		manager.panel = panel;
 		Make.Label("LanguageTitle", panel.transform, "Choose your language");
 		Live("LanguageLabel", panel.transform, () => Localization.language);
-		Live("FontLabel", panel.transform, () => FontSwitcher.currentFont ?? "");
 		Button("PreviousLanguageButton", panel.transform, "<", root, "PreviousLanguage");
 		Button("NextLanguageButton", panel.transform, ">", root, "NextLanguage");
 		Button("ConfirmLanguageButton", panel.transform, "OK", root, "Confirm").AddComponent<UIKeyNavigation>();

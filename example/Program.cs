@@ -8,7 +8,7 @@ static class Program
 {
 	public const string FirstScene = "LanguageSelection";
 
-	static string shownLevel;
+	static string shownLevel, shownFont;
 	static Dictionary<string, string> shownLabels = new Dictionary<string, string>();
 
 	public static void Register()
@@ -140,7 +140,12 @@ static class Program
 			now[key] = label.text;
 			string old;
 			if (!shownLabels.TryGetValue(key, out old) || old != label.text)
+			{
+				// The font the label draws with, when it is not the one of the label printed before.
+				string font = label.bitmapFont.replacement != null ? label.bitmapFont.replacement.name : "none";
+				if (font != shownFont) Console.WriteLine("== font " + (shownFont = font));
 				Console.WriteLine("  " + key + ": " + label.text.Replace("\n", " / "));
+			}
 		}
 		shownLabels = now;
 	}

@@ -2,15 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// Picks the font for a language: fontNames is indexed like Localization.knownLanguages, and the
-/// choice is kept in currentFont for the labels to use.
+/// font of that name (a UIFont prefab in Resources) becomes the replacement of referenceFont, the
+/// NGUI reference font the game's labels use.
 /// </summary>
 public class FontSwitcher : MonoBehaviour
 {
-	public static string currentFont;
+	public UIFont referenceFont;
 
 	public string[] fontNames;
 
-	void Start()
+	// Awake: on later launches LanguageManager.Start deactivates this object before its Start.
+	void Awake()
 	{
 		int language = GameKeys.GetSelectedLanguage();
 		SelectFont(language == -1 ? GameConstants.DefaultLanguage : language);
@@ -22,6 +24,6 @@ public class FontSwitcher : MonoBehaviour
 			return;
 		if(languageIndex < 0 || languageIndex >= fontNames.Length)
 			languageIndex = 0;
-		currentFont = fontNames[languageIndex];
+		referenceFont.replacement = ((GameObject)Resources.Load(fontNames[languageIndex])).GetComponent<UIFont>();
 	}
 }

@@ -41,6 +41,9 @@ public class MainMenu : MonoBehaviour
 		// An empty entry keeps the name there is.
 		if(!string.IsNullOrEmpty(playerName))
 			GameKeys.SetPlayerName(playerName);
+		// The ladder's rows were built at Start: the player's row shows the name now held.
+		if(ladderUI != null)
+			ladderUI.ladderGrid.transform.GetChild(LadderManager.PlayerLadderPosition).GetComponent<LadderBotUI>().labelNamePlayer.text = GameKeys.GetPlayerName();
 		if(tutorial != null)
 			tutorial.NextStep();
 	}

@@ -123,6 +123,8 @@ public class PopupManager : OverlayManager
 
 	public void Dismiss()
 	{
+		// A Show still waiting to draw is dropped too.
+		StopAllCoroutines();
 		ReturnCameraStates();
 		
 		popupCamera.cachedCamera.enabled = false;

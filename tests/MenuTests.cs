@@ -51,7 +51,7 @@ public class MenuTests : MenuTest
 			Assert.True(LanguageManager.instance.popupCamera.enabled);
 			Click("NextLanguageButton");
 			Assert.Equal("Spanish", Localization.language);
-			Assert.Equal("SpanishFont", FontSwitcher.currentFont);
+			Assert.Equal("SpanishFont", Find<UILabel>().bitmapFont.replacement.name);
 			Click("ConfirmLanguageButton");
 			Assert.Equal(1, GameKeys.GetSelectedLanguage());
 			Assert.Equal("InitializationScene", Application.loadedLevelName);
@@ -62,6 +62,8 @@ public class MenuTests : MenuTest
 			Assert.Equal("InitializationScene", Application.loadedLevelName);
 			Assert.False(LanguageManager.instance.popupCamera.enabled);
 			Assert.Equal("Spanish", Localization.language);
+			// A label of a scene loaded later carries the saved language's font.
+			Assert.Equal("SpanishFont", GameObject.Find("TitleLabel").GetComponent<UILabel>().bitmapFont.replacement.name);
 		}
 		finally
 		{
@@ -117,6 +119,9 @@ public class MenuTests : MenuTest
 		Assert.Equal(Localization.Get("tutorial_name"), Popup);
 		Click("PopupButton01");
 		Assert.False(GameKeys.GetTutorialEnabled("tutorial_menu"));
+		// The ladder, built before the name was typed, shows it at once.
+		Click("LadderButton");
+		Assert.Equal("Ana", Text("LadderRow8/PlayerName"));
 	}
 
 	[Fact]

@@ -111,6 +111,26 @@ public class MultiplayerTests : GameTest, IDisposable
 		Assert.True(PopupShown);
 	}
 
+	// Joined before the "connecting" popup draws (three frames): it must not draw over the room.
+	[Fact]
+	public void AJoinMadeBeforeTheConnectingPopupDrawsLeavesNoPopup()
+	{
+		Lobby();
+		TcpListener host = new TcpListener(IPAddress.Loopback, Port);
+		host.Start();
+		try
+		{
+			Click("JoinGameButton");
+			TextboxManager.instance.SetText("127.0.0.1");
+			Click("TextboxOkButton");
+			mp.SendMessage("OnConnectedToServer");
+			Player.Run(0.2f);
+			Assert.True(mp.multiplayerPanels[1].activeSelf);
+			Assert.False(PopupShown);
+		}
+		finally { host.Stop(); }
+	}
+
 	[Fact]
 	public void HostShowsTheJoinersBotOnlyWhenTheVersionsMatch()
 	{

@@ -1,4 +1,4 @@
-// Stand-in for NGUI 3.x widgets (UIRect, UIWidget, UILabel, UISprite, UITexture, UIPanel): data holders, no drawing.
+// Stand-in for NGUI 3.x widgets (UIRect, UIWidget, UILabel, UISprite, UITexture, UIPanel) and UIFont: data holders, no drawing.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -22,6 +22,13 @@ public class UIWidget : UIRect
 public class UILabel : UIWidget
 {
 	public string text = "";
+	public UIFont bitmapFont;
+}
+
+// A reference font draws with its replacement; switching that switches every label using it.
+public class UIFont : MonoBehaviour
+{
+	public UIFont replacement;
 }
 
 public class UISprite : UIWidget

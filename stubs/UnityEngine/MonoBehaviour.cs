@@ -47,11 +47,16 @@ namespace UnityEngine
 			return co;
 		}
 
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in coroutines)
+				if (ReferenceEquals(c.owner, this)) c.done = true;
+		}
+
 		internal void StopAll()
 		{
 			CancelInvoke();
-			foreach (Coroutine c in coroutines)
-				if (ReferenceEquals(c.owner, this)) c.done = true;
+			StopAllCoroutines();
 		}
 
 		static void Step(Coroutine co)
