@@ -123,8 +123,8 @@ static partial class MenuScenes
 		}
 		Transform garagePanel = panels[0].transform, weaponsPanel = panels[1].transform, enginesPanel = panels[2].transform;
 
-		// The chosen part's buttons, shown with every panel.
-		Transform parts = Make.Go("PartButtons", t).transform;
+		// The chosen part's buttons, with the garage panel: out of sight in the others, the shop's among them.
+		Transform parts = Make.Go("PartButtons", garagePanel).transform;
 		Button("PreviousPieceButton", parts, "<", go, "OnPreviousPiece");
 		Button("NextPieceButton", parts, ">", go, "OnNextPiece").AddComponent<UIKeyNavigation>();
 		g.labelButtonBuyEquip = Button("EquipButton", parts, "Equip", go, "EquipPart").GetComponentInChildren<UILabel>();
@@ -192,16 +192,13 @@ static partial class MenuScenes
 		panels[1].SetActive(false);
 		panels[2].SetActive(false);
 
-		// Part details shown in every panel while a weapon or an engine is chosen.
-		GameObject weaponStats = Make.Go("WeaponStats", t);
-		Stats(weaponStats.transform, "WeaponStat", 4, out g.weaponAttributeNames, out g.weaponAttributeValues, out g.weaponAttributeBars);
-		weaponStats.SetActive(false);
-		GameObject engineStats = Make.Go("EngineStats", t);
-		Stats(engineStats.transform, "EngineStat", 2, out g.engineAttributeNames, out g.engineAttributeValues, out g.engineAttributeBars);
-		engineStats.SetActive(false);
+		// The chosen or shop weapon's details, in the weapons panel and the shop alike (Garage hides them for an empty slot);
+		// the chosen or shop engine's, in the engines panel.
+		Stats(Make.Go("WeaponStats", t).transform, "WeaponStat", 4, out g.weaponAttributeNames, out g.weaponAttributeValues, out g.weaponAttributeBars);
+		Stats(Make.Go("EngineStats", enginesPanel).transform, "EngineStat", 2, out g.engineAttributeNames, out g.engineAttributeValues, out g.engineAttributeBars);
 
-		// The shop: weapons and engines for sale (SetShopCategory shows one list).
-		Transform shop = Make.Go("Shop", t).transform;
+		// The shop, in the engines panel that OpenShop shows: weapons and engines for sale (SetShopCategory shows one list).
+		Transform shop = Make.Go("Shop", enginesPanel).transform;
 		Button("ShopWeaponsTab", shop, "Weapons", go, "SetShopCategory", (int)BattlebotUtils.BotPartType.active_piece);
 		Button("ShopEnginesTab", shop, "Engines", go, "SetShopCategory", (int)BattlebotUtils.BotPartType.generator);
 		g.panelShopWeapons = List("ShopWeapons", shop, "ShopWeaponGrid", out g.gridShopWeapons);

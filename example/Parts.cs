@@ -14,8 +14,8 @@ static class Parts
 
 	public static void Register()
 	{
-		Reg(GameConstants.PATH_CORE, Player.MakeAsset(() => Core("CoreBasic", 1, 0, 300, 300f, 20f, 1f, new Vector3(6f, 3f, 8f))));
-		Reg(GameConstants.PATH_CORE, Player.MakeAsset(() => Core("CoreHeavy", 2, 2500, 450, 450f, 28f, 0.85f, new Vector3(7f, 3.5f, 9f))));
+		Reg(GameConstants.PATH_CORE, Player.MakeAsset(() => Core("CoreBasic", 1, 0, 300, 300f, 20f, 1f, new Vector3(6f, 3f, 8f), "CoreHeavy")));
+		Reg(GameConstants.PATH_CORE, Player.MakeAsset(() => Core("CoreHeavy", 2, 2500, 450, 450f, 28f, 0.85f, new Vector3(7f, 3.5f, 9f), "")));
 		Reg(GameConstants.PATH_MOVEMENT_SYSTEM, Player.MakeAsset(Wheels));
 		Reg(GameConstants.PATH_ACTIVE_PIECES, Player.MakeAsset(Hammer));
 		Reg(GameConstants.PATH_ACTIVE_PIECES, Player.MakeAsset(Saw));
@@ -85,11 +85,11 @@ static class Parts
 		c.descriptionID = "desc_" + c.gameObject.name.ToLower();
 	}
 
-	static GameObject Core(string name, int level, int price, int health, float weight, float mass, float speedFactor, Vector3 size)
+	static GameObject Core(string name, int level, int price, int health, float weight, float mass, float speedFactor, Vector3 size, string upgrade)
 	{
 		GameObject go = Make.Go(name);
 		BotCore core = go.AddComponent<BotCore>();
-		Info(core, name, level, price, 800, weight, health, "");
+		Info(core, name, level, price, 800, weight, health, upgrade);
 		core.speedFactor = speedFactor;
 		// The body's mass is what the wheels' drive and the weapons' pushes work against; weight is the garage's figure.
 		Body(go, mass);

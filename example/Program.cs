@@ -40,6 +40,8 @@ static class Program
 			}
 			Print();
 		}
+		// The quit command, the end of input or the game's Application.Quit: the game's objects hear of it first.
+		Player.Quit();
 		Player.Reset();
 		return 0;
 	}
@@ -72,6 +74,8 @@ static class Program
 			case "call": Call(Find(w[1]), w[2], w.Length > 3 ? w[3] : null); Player.Frame(); break;
 			case "type": Call(Find("TextboxManager"), "SetText", rest); Player.Frame(); break;
 			case "show": shownLabels.Clear(); break;
+			case "pause": Player.Pause(true); break;
+			case "resume": Player.Pause(false); Player.Frame(); break;
 			default: throw new ArgumentException("unknown command: " + w[0]);
 		}
 	}

@@ -54,38 +54,69 @@ public class GarageTests : MenuTest
 	}
 
 	[Fact]
-	public void BrowsingTheOwnedWeaponsWrapsAroundTheList()
+	public void BrowsingTheCoresWrapsAroundTheList()
 	{
-		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
 		OpenGarage();
-		Click("WeaponsButton");
 		Click("NextPieceButton");
-		Assert.Equal("SAW", Text("WeaponName"));
+		Assert.Equal("COREHEAVY", Text("PieceName"));
 		Click("NextPieceButton");
-		Assert.Equal("HAMMER", Text("WeaponName"));
+		Assert.Equal("COREBASIC", Text("PieceName"));
 		Click("PreviousPieceButton");
-		Assert.Equal("SAW", Text("WeaponName"));
+		Assert.Equal("COREHEAVY", Text("PieceName"));
 	}
 
 	[Fact]
-	public void AWeaponIsFittedOnlyInASlotItFits()
+	public void AWeaponIsListedAndFittedOnlyInASlotItFits()
 	{
 		BattlebotUtils.AddToBotInventory("Launcher", Part.active_piece);
 		OpenGarage();
 		Click("WeaponSlot0");
-		Click("NextPieceButton");
-		Click("EquipButton");
-		Assert.Equal("Hammer", Garage.selected_active_pieces[0].name);
+		Assert.Null(GameObject.Find("WeaponItem1"));
 		Click("WeaponSlot1");
 		Click("WeaponItem1");
 		Assert.Equal("Launcher", Garage.selected_active_pieces[1].name);
+		Assert.Equal("Hammer", Garage.selected_active_pieces[0].name);
+	}
+
+	// A finger pressing a list entry and lifting it over a weapon slot.
+	static void Drag(string entry, int slot)
+	{
+		GameObject.Find(entry).SendMessage("OnPress", true);
+		Vector3 at = Garage.uiCam.cachedCamera.WorldToScreenPoint(GameObject.Find("WeaponSlot" + slot).transform.position);
+		Player.SetTouch(true, at);
+		Player.Frame();
+		Player.SetTouch(false, at);
+		Player.Run(0.1f);
+	}
+
+	[Fact]
+	public void AWeaponFittedInOneSlotIsNotDraggedIntoASecond()
+	{
+		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
+		OpenGarage();
+		Click("WeaponsButton");
+		Drag("WeaponItem1", 1);
+		Assert.Equal("Saw", Garage.selected_active_pieces[1].name);
+		Drag("WeaponItem1", 0);
+		Assert.Equal("Hammer", Garage.selected_active_pieces[0].name);
+		Assert.Equal("Saw", Garage.selected_active_pieces[1].name);
+	}
+
+	[Fact]
+	public void TheShopShowsItsItemsStatsButNotTheChosenPartsButtons()
+	{
+		OpenGarage();
+		Click("ShopButton");
+		Player.Run(0.4f);
+		Assert.Equal("40", Text("WeaponStatValue0"));
+		Assert.Null(GameObject.Find("EquipButton"));
 	}
 
 	[Fact]
 	public void BuyingFromTheShopTakesThePriceAndAddsThePart()
 	{
 		OpenGarage();
-		Click("WeaponsButton");
+		Click("ShopButton");
 		Click("ShopWeaponItem2");
 		Click("BuyShopWeaponButton");
 		Settle();
@@ -102,7 +133,7 @@ public class GarageTests : MenuTest
 	{
 		GameKeys.SetPlayerCredits(100, true);
 		OpenGarage();
-		Click("WeaponsButton");
+		Click("ShopButton");
 		Click("ShopWeaponItem2");
 		Click("BuyShopWeaponButton");
 		Settle();
@@ -210,14 +241,15 @@ public class GarageTests : MenuTest
 		Assert.Equal(new[] { "Battery2" }, Inventory.Battery);
 		Assert.Equal("Battery2", Garage.selected_battery.name);
 
-		// Battery2 is at level 1: the trial allows no further upgrade.
-		Garage.CheckUpgrade();
+		// The core is at level 1: the trial allows no further upgrade.
+		Click("CoreButton");
+		Click("UpgradeButton");
 		Settle();
 		Click("PopupButton01");
 		Settle();
 		Assert.Equal(Localization.Get("trial_upgrade"), Popup);
 		Assert.Equal(4400, Credits);
-		Assert.Equal(new[] { "Battery2" }, Inventory.Battery);
+		Assert.Equal(new[] { "CoreBasic" }, Inventory.Core);
 	}
 
 	[Fact]
@@ -244,5 +276,24 @@ public class GarageTests : MenuTest
 		Click("TextboxOkButton");
 		Assert.Equal("Crusher", Text("GarageBotName"));
 		Assert.Equal("Crusher", GameKeys.LoadSelectedBattlebot().Name);
+	}
+
+	[Fact]
+	public void AnUnsavedBuildIsSavedWhenTheAppGoesToTheBackgroundAndWhenItQuits()
+	{
+		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
+		BattlebotUtils.AddToBotInventory("Saw", Part.active_piece);
+		OpenGarage();
+		Click("WeaponSlot1");
+		Click("WeaponItem1");
+		Player.Pause(true);
+		Assert.Equal("Saw", GameKeys.LoadSelectedBattlebot().ActivePieces[1]);
+
+		Click("WeaponSlot0");
+		Click("WeaponItem2");
+		Player.Quit();
+		Relaunch();
+		OpenMenu();
+		Assert.Equal("Saw", Garage.selected_active_pieces[0].name);
 	}
 }

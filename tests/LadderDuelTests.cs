@@ -122,4 +122,16 @@ public class LadderDuelTests : GameTest
 		Assert.Contains("com.ltad.core.Adunion4Unity.showPromotion(" + activity + ",2)", Player.javaCalls);
 		Assert.Contains("com.ltad.core.Adunion4Unity.closePromotion(" + activity + ")", Player.javaCalls);
 	}
+
+	[Fact]
+	public void TheDuelScreenShowsAnInterstitialWhenTheAppComesBack()
+	{
+		Load("InitializationScene");
+		Load("Duel");
+		int shown = ChartboostSDK.Chartboost.shownInterstitials.Count;
+		Player.Pause(true);
+		Assert.Equal(shown, ChartboostSDK.Chartboost.shownInterstitials.Count);
+		Player.Pause(false);
+		Assert.Equal("duels_lobby", ChartboostSDK.Chartboost.shownInterstitials[shown].ToString());
+	}
 }

@@ -190,6 +190,19 @@ public class MultiplayerTests : GameTest, IDisposable
 		Assert.Equal(GameConstants.battleSceneName, Application.loadedLevelName);
 	}
 
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AHostThatQuitsOrGoesToTheBackgroundLeavesTheRoomAndTellsTheJoiner(bool quit)
+	{
+		Host();
+		Sent();
+		if (quit) Player.Quit(); else Player.Pause(true);
+		Assert.Contains("HostLeftGame", Sent());
+		Assert.Empty(Network.connections);
+		Assert.True(mp.multiplayerPanels[0].activeSelf);
+	}
+
 	// Each side counts its own ready and the others'; the host's must reach the joiner, whose
 	// Network.connections holds only the host, or the joiner's intro never starts.
 	[Fact]
@@ -210,5 +223,24 @@ public class MultiplayerTests : GameTest, IDisposable
 		battle.SendMessage("SetPlayerReady");
 		Player.Run(0.3f);
 		Assert.NotNull(battle.cameraPivot.parent);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void QuittingOrGoingToTheBackgroundInAnOnlineMatchForfeitsIt(bool quit)
+	{
+		Host();
+		mp.SendMessage("SetPlayerReady", FromJoiner);
+		Click("ReadyButton");
+		Player.Run(3.5f);
+		BattleSceneManager battle = BattleSceneManager.instance;
+		battle.SendMessage("SetPlayerReady");
+		Assert.True(Until(() => battle.playerCore.IsFuntional));
+		Sent();
+		if (quit) Player.Quit(); else Player.Pause(true);
+		Assert.Contains("DestroyedEvent", Sent());
+		Assert.False(battle.playerCore.IsFuntional);
+		Assert.Empty(Network.connections);
 	}
 }

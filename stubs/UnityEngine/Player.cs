@@ -158,6 +158,11 @@ namespace UnityEngine
 			Input.mouse.Set(0, down);
 		}
 
+		// The app quitting, or going to the background and back: the game's objects hear of it first, as Unity tells them.
+		public static void Quit() { SendToAll("OnApplicationQuit", null, false); }
+
+		public static void Pause(bool paused) { SendToAll("OnApplicationPause", paused, true); }
+
 		internal static void SendToAll(string method, object arg, bool hasArg)
 		{
 			foreach (GameObject go in objects.ToArray())
