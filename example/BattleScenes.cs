@@ -120,9 +120,9 @@ static class BattleScenes
 		pauseGroup.tweens = new UITweener[] { pauseAlpha };
 		bsm.pauseTweenGroup = pauseGroup;
 		Make.Label("PauseTitle", pause.transform, "PAUSED");
-		MenuScenes.Button("ResumeButton", pause.transform, "Resume", managerGo, "ResumeGame").AddComponent<UIKeyNavigation>();
-		MenuScenes.Button("RestartButton", pause.transform, "Restart", managerGo, "Restart");
-		MenuScenes.Button("QuitButton", pause.transform, "Quit", managerGo, "QuitGame");
+		MenuScenes.Nav(MenuScenes.Button("ResumeButton", pause.transform, "Resume", managerGo, "ResumeGame"), 0f, 50f);
+		MenuScenes.Nav(MenuScenes.Button("RestartButton", pause.transform, "Restart", managerGo, "Restart"), 0f, 0f);
+		MenuScenes.Nav(MenuScenes.Button("QuitButton", pause.transform, "Quit", managerGo, "QuitGame"), 0f, -50f);
 		Make.Label("VolumeMasterLabel", pause.transform, "Volume");
 		bsm.sliderVolumeMaster = Make.Bar<UISlider>("VolumeMaster", pause.transform);
 		Make.Label("VolumeMusicLabel", pause.transform, "Music");

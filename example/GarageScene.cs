@@ -105,6 +105,7 @@ static partial class MenuScenes
 		Button("BatteryButton", categories.transform, "Battery", go, "OnClickBattery");
 		Button("EngineButton", categories.transform, "Engine", go, "OnClickEngine");
 		Button("ShopButton", categories.transform, "Shop", go, "OpenShop");
+		for (int i = 0; i < categories.transform.childCount; i++) Nav(categories.transform.GetChild(i).gameObject, -250f + 100f * i, 200f);
 
 		// Panels by UIPanelType; a finished tween hides the others.
 		GameObject[] panels = new GameObject[3];
@@ -126,7 +127,7 @@ static partial class MenuScenes
 		// The chosen part's buttons, shown with every panel.
 		Transform parts = Make.Go("PartButtons", t).transform;
 		Button("PreviousPieceButton", parts, "<", go, "OnPreviousPiece");
-		Button("NextPieceButton", parts, ">", go, "OnNextPiece").AddComponent<UIKeyNavigation>();
+		Nav(Button("NextPieceButton", parts, ">", go, "OnNextPiece"), 0f, -150f);
 		g.labelButtonBuyEquip = Button("EquipButton", parts, "Equip", go, "EquipPart").GetComponentInChildren<UILabel>();
 		g.buttonUpgrade = Button("UpgradeButton", parts, "Upgrade", go, "CheckUpgrade");
 		g.buttonRemove = Button("RemoveButton", parts, "Remove", go, "RemovePart");

@@ -120,6 +120,14 @@ static partial class MenuScenes
 		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}
 
+	// A button keys and pad can select (UIKeyNavigation), at its place in its camera's view (in pixels from the centre, as the lists and the HUD).
+	public static GameObject Nav(GameObject go, float x, float y)
+	{
+		go.AddComponent<UIKeyNavigation>();
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		return go;
+	}
+
 	static T TweenOn<T>(GameObject go, float duration) where T : UITweener
 	{
 		T tween = go.AddComponent<T>();
@@ -159,9 +167,9 @@ static partial class MenuScenes
 		Make.Label("LanguageTitle", panel.transform, "Choose your language");
 		Live("LanguageLabel", panel.transform, () => Localization.language);
 		Live("FontLabel", panel.transform, () => FontSwitcher.currentFont ?? "");
-		Button("PreviousLanguageButton", panel.transform, "<", root, "PreviousLanguage");
-		Button("NextLanguageButton", panel.transform, ">", root, "NextLanguage");
 		Button("ConfirmLanguageButton", panel.transform, "OK", root, "Confirm").AddComponent<UIKeyNavigation>();
+		Nav(Button("PreviousLanguageButton", panel.transform, "<", root, "PreviousLanguage"), -150f, 0f);
+		Nav(Button("NextLanguageButton", panel.transform, ">", root, "NextLanguage"), 150f, 0f);
 	}
 
 	// ---- InitializationScene: the managers kept across scenes, and the title screen ----
@@ -191,9 +199,9 @@ static partial class MenuScenes
 		popup.darkBackground = Make.Sprite("PopupDarkBackground", cam, "dark");
 		popup.box = Make.Go("PopupBox", cam).transform;
 		popup.labelMessage = Make.Label("PopupMessage", popup.box);
-		popup.button01 = Button("PopupButton01", popup.box, "", popup.gameObject, "Button01");
+		popup.button01 = Nav(Button("PopupButton01", popup.box, "", popup.gameObject, "Button01"), -100f, -100f);
 		popup.labelButton01 = popup.button01.GetComponentInChildren<UILabel>();
-		popup.button02 = Button("PopupButton02", popup.box, "", popup.gameObject, "Button02");
+		popup.button02 = Nav(Button("PopupButton02", popup.box, "", popup.gameObject, "Button02"), 100f, -100f);
 		popup.labelButton02 = popup.button02.GetComponentInChildren<UILabel>();
 
 		TextboxManager textbox = Make.Add<TextboxManager>("TextboxManager");
@@ -272,7 +280,7 @@ static partial class MenuScenes
 		Garage garage = BuildGarage(root.transform, cam);
 		menu.garage = garage;
 
-		Transform panel = Make.Go("MenuPanel", root.transform).transform;
+		Transform panel = Make.Go("MenuPanel", cam.transform).transform;
 		CreditsLabelManager credits = Make.Add<CreditsLabelManager>("CreditsLabelManager", root.transform);
 		credits.creditLabels = new UILabel[] { Make.Label("CreditsLabel", panel), Make.Label("GarageCredits", garage.transform) };
 		Button("GarageButton", panel, "Garage", garage.gameObject, "ShowGarage");
@@ -306,6 +314,9 @@ static partial class MenuScenes
 		// Online play: a panel of the menu (it reads MainMenu.garage and the backgrounds).
 		GameObject multiplayer = BuildMultiplayer(root.transform);
 		Toggle("MultiplayerButton", panel, "Multiplayer", multiplayer, true);
+		// Keys and pad: the menu's buttons in a column at the left of the camera's view.
+		for (int i = 0; i < panel.childCount; i++)
+			if (panel.GetChild(i).GetComponent<Collider>() != null) Nav(panel.GetChild(i).gameObject, -340f, 200f - 50f * i);
 
 		// The menu's tutorial: name the player, then point at the rename button.
 		TutorialManager tutorial = Make.Add<TutorialManager>("MenuTutorial", root.transform);
@@ -359,6 +370,8 @@ static partial class MenuScenes
 			w.m_draggingEvent = draggingEvent;
 			w.tweenEvidence = new UITweener[0];
 			go.AddComponent<EntryName>();
+			go.AddComponent<UIKeyNavigation>();
+			go.AddComponent<UICenterOnSelect>();
 			return go;
 		}).GetComponent<ListWidget>();
 	}

@@ -55,8 +55,8 @@ static class Program
 			case "key": Player.SetKey(Key(w[1]), true); Player.Frame(); break;
 			case "keyup": Player.SetKey(Key(w[1]), false); Player.Frame(); break;
 			case "tap": Player.SetKey(Key(w[1]), true); Player.Frame(); Player.SetKey(Key(w[1]), false); Player.Frame(); break;
-			case "button": Player.SetButton(w[1], w.Length < 3 || w[2] != "up"); Player.Frame(); break;
-			case "axis": Player.SetAxis(w[1], Num(w[2])); Player.Frame(); break;
+			case "button": Player.SetButton(rest.EndsWith(" up") ? rest.Substring(0, rest.Length - 3) : rest, !rest.EndsWith(" up")); Player.Frame(); break;
+			case "axis": Player.SetAxis(rest.Substring(0, rest.LastIndexOf(' ')), Num(rest.Substring(rest.LastIndexOf(' ') + 1))); Player.Frame(); break;
 			case "gamepad": Player.joystickNames = rest.Length > 0 ? new[] { rest } : new string[0]; Player.Frame(); break;
 			case "tilt": Player.acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); Player.Frame(); break;
 			case "touch": Player.SetTouch(true, new Vector2(Num(w[1]), Num(w[2]))); Player.Frame(); break;

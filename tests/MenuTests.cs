@@ -186,6 +186,42 @@ public class MenuTests : MenuTest
 		Assert.Same(selected, UICamera.selectedObject);
 	}
 
+	static void Tap(KeyCode key)
+	{
+		Player.SetKey(key, true);
+		Player.Frame();
+		Player.SetKey(key, false);
+		Player.Frame();
+	}
+
+	[Fact]
+	public void KeysAndPadMoveTheSelectionAndPressTheSelectedButton()
+	{
+		Player.joystickNames = new[] { "Pad" };
+		OpenMenu();
+		Click("GarageButton");
+		Assert.Equal("CoreButton", UICamera.selectedObject.name);
+		Tap(KeyCode.RightArrow);
+		Assert.Equal("MovementButton", UICamera.selectedObject.name);
+		// A held stick moves once.
+		Player.SetAxis("UIHorizontal", 1f);
+		Player.Run(0.5f);
+		Player.SetAxis("UIHorizontal", 0f);
+		Assert.Equal("WeaponsButton", UICamera.selectedObject.name);
+		Tap(KeyCode.RightArrow);
+		Tap(KeyCode.RightArrow);
+		Player.SetButton("joystick 1 button 0", true);
+		Player.Frame();
+		Player.SetButton("joystick 1 button 0", false);
+		Player.Run(0.1f);
+		// The engines' first shop item is selected; with a pad the list centres on the selected item.
+		Tap(KeyCode.RightArrow);
+		Assert.Equal("ShopEngineItem1", UICamera.selectedObject.name);
+		Assert.Equal(0f, UICamera.selectedObject.transform.position.x);
+		Tap(KeyCode.Return);
+		Assert.Equal("BATTERY", Text("EngineName"));
+	}
+
 	[Fact]
 	public void CancellingTheTextBoxClosesItWithoutAnAnswer()
 	{
