@@ -4,6 +4,8 @@ using UnityEngine;
 static class BattleScenes
 {
 	public static readonly string[] Arenas = { "ArenaPlatform", "ArenaPlatformNight", "ArenaScrapyard", "ArenaScrapyardNight" };
+	// The regular tournaments MakeTournaments builds, each started by its own menu button.
+	public static readonly string[] Cups = { "ScrapCup", "IronLeague" };
 
 	public static void Register()
 	{
@@ -188,7 +190,7 @@ static class BattleScenes
 		return tutorial;
 	}
 
-	// One builder for the four arenas: Scrapyard adds scrap piles, Night a darker light and sky.
+	// One builder for the four arenas: Scrapyard adds scrap piles, Night a darker light and sky (and no south wall on the platform).
 	static void Arena(string name)
 	{
 		bool scrapyard = name.StartsWith("ArenaScrapyard");
@@ -218,7 +220,8 @@ static class BattleScenes
 
 		Solid("Floor", t, layer, new Vector3(0f, -1f, 0f), new Vector3(half * 2f, 2f, half * 2f));
 		Solid("WallNorth", t, layer, new Vector3(0f, 15f, half + 2f), new Vector3(half * 2f + 8f, 30f, 4f));
-		Solid("WallSouth", t, layer, new Vector3(0f, 15f, -half - 2f), new Vector3(half * 2f + 8f, 30f, 4f));
+		// The night platform is open to the south, behind the player's spawn: a bot driven or pushed off that edge falls.
+		if (scrapyard || !night) Solid("WallSouth", t, layer, new Vector3(0f, 15f, -half - 2f), new Vector3(half * 2f + 8f, 30f, 4f));
 		Solid("WallEast", t, layer, new Vector3(half + 2f, 15f, 0f), new Vector3(4f, 30f, half * 2f));
 		Solid("WallWest", t, layer, new Vector3(-half - 2f, 15f, 0f), new Vector3(4f, 30f, half * 2f));
 		if (scrapyard)

@@ -6,13 +6,13 @@ static partial class MenuScenes
 {
 	static int UI { get { return LayerMask.NameToLayer("UI"); } }
 
-	// NGUI's UIButtonMessage: a click calls the method on the target, with an int argument if set.
+	// NGUI's UIButtonMessage: a click calls the method on the target, with an argument if set.
 	public class ClickCall : MonoBehaviour
 	{
 		public GameObject target;
 		public string method;
 		public bool hasArg;
-		public int arg;
+		public object arg;
 
 		void OnClick()
 		{
@@ -83,7 +83,7 @@ static partial class MenuScenes
 		return go;
 	}
 
-	static GameObject Button(string name, Transform parent, string caption, GameObject target, string method, int arg)
+	static GameObject Button(string name, Transform parent, string caption, GameObject target, string method, object arg)
 	{
 		GameObject go = Button(name, parent, caption, target, method);
 		ClickCall click = go.GetComponent<ClickCall>();
@@ -216,8 +216,6 @@ static partial class MenuScenes
 		tournaments.tutorialTournment = list[0];
 		tournaments.quickMatchTournment = list[1];
 		tournaments.ladderMatch = list[2];
-		// The tournament the menu's TournamentButton plays until another one is selected.
-		tournaments.currentTournment = list[3];
 
 		Make.Add<RewardManager>("RewardManager");
 
@@ -277,7 +275,9 @@ static partial class MenuScenes
 		credits.creditLabels = new UILabel[] { Make.Label("CreditsLabel", panel), Make.Label("GarageCredits", garage.transform) };
 		Button("GarageButton", panel, "Garage", garage.gameObject, "ShowGarage");
 		Button("KPSButton", panel, "+KPS", garage.gameObject, "ShopKPS");
-		LoadButton("TournamentButton", panel, "Tournament", GameConstants.battleSceneName);
+		// A button for each of the kept manager's regular tournaments.
+		foreach (string cup in BattleScenes.Cups)
+			Button(cup + "Button", panel, cup, TournmentManager.instance.gameObject, "PlayTournament", GameObject.Find(cup).GetComponent<TournmentStructure>());
 		LoadButton("DuelButton", panel, "Duel", "Duel");
 
 		// Ladder: the ranked bots and the player's row, shown by the LadderButton.

@@ -92,7 +92,7 @@ static class Parts
 		Info(core, name, level, price, 800, weight, health, "");
 		core.speedFactor = speedFactor;
 		// The body's mass is what the wheels' drive and the weapons' pushes work against; weight is the garage's figure.
-		Body(go, mass);
+		Rigidbody body = Body(go, mass);
 		Box(go, Vector3.zero, size, false);
 		go.AddComponent<NetworkView>();
 		Transform t = go.transform;
@@ -100,7 +100,14 @@ static class Parts
 		float x = size.x / 2f - 0.5f, y = -size.y / 3f, z = size.z / 2f - 1f;
 
 		core.coreRenderers = new Renderer[] { Mesh("Body", t, Vector3.zero, size) };
-		core.centerOfMass = Node("CenterOfMass", t, new Vector3(0f, -size.y / 4f, 0f));
+		// The heavy core's ballast at its bottom is set by a script of its own, the basic core's centre of mass by the core.
+		if (level > 1)
+		{
+			BotSetCenterOfMass ballast = go.AddComponent<BotSetCenterOfMass>();
+			ballast.target = body;
+			ballast.centerOfMass = Node("Ballast", t, new Vector3(0f, -size.y / 2f, 0f));
+		}
+		else core.centerOfMass = Node("CenterOfMass", t, new Vector3(0f, -size.y / 4f, 0f));
 		core.frontMovementSockets = new List<Transform> { Node("FrontLeftWheel", t, new Vector3(-x, y, z)), Node("FrontRightWheel", t, new Vector3(x, y, z)) };
 		core.rearMovementSockets = new List<Transform> { Node("RearLeftWheel", t, new Vector3(-x, y, -z)), Node("RearRightWheel", t, new Vector3(x, y, -z)) };
 		core.frontMovementSingleSocket = Node("FrontWheel", t, new Vector3(0f, y, z));
@@ -242,6 +249,10 @@ static class Parts
 		head.AddComponent<TriggerContactSound>().contactSound = Make.Clip("hammer_hit", 0.4f);
 		head.GetComponent<TriggerContactSound>().loop = false;
 		Mesh("HeadMesh", head.transform, Vector3.zero, new Vector3(2.5f, 2f, 2f));
+		// The head draws a trail while the hammer is active.
+		TrailRenderer trail = head.AddComponent<TrailRenderer>();
+		trail.enabled = false;
+		head.AddComponent<ActivateTrail>().activationTrails = new TrailRenderer[] { trail };
 
 		Animation anim = go.AddComponent<Animation>();
 		anim.clip = new AnimationClip("HammerSwing", 0.5f);
@@ -321,6 +332,28 @@ static class Parts
 		for (int i = 0; i < 4; i++)
 			launch.pivots[i] = Node("Pivot" + i, rack.transform, new Vector3(-1.5f + i, 0.5f, 0f), new Vector3(-45f, 0f, 0f));
 		Mesh("RackMesh", rack.transform, Vector3.zero, new Vector3(4f, 1f, 2f));
+		// The hatch over the rack swings open at the first volley and, fully open, is thrown off its hinge.
+		GameObject hatch = Node("Hatch", go.transform, new Vector3(0f, 1.65f, 0f)).gameObject;
+		HingeJoint hatchHinge = hatch.AddComponent<HingeJoint>();
+		hatchHinge.connectedBody = go.GetComponent<Rigidbody>();
+		Box(hatch, Vector3.zero, new Vector3(4f, 0.3f, 2f), false);
+		TweenRotation open = hatch.AddComponent<TweenRotation>();
+		open.to = new Vector3(-110f, 0f, 0f);
+		open.duration = 0.3f;
+		open.ignoreTimeScale = false;
+		open.enabled = false;
+		open.eventReceiver = hatch;
+		open.callWhenFinished = "BreakPiece";
+		BotTween openOnActivate = hatch.AddComponent<BotTween>();
+		openOnActivate.tween = open;
+		openOnActivate.tweenBack = false;
+		BotBreakJoint breakOff = hatch.AddComponent<BotBreakJoint>();
+		breakOff.body = Body(hatch, 1f);
+		breakOff.jointToBreake = hatchHinge;
+		// Heavier at its hinge edge, so it tumbles as it falls.
+		breakOff.changeCenterOfMass = true;
+		breakOff.centerOfMass = new Vector3(0f, 0f, -1f);
+		Mesh("HatchMesh", hatch.transform, Vector3.zero, new Vector3(4f, 0.3f, 2f));
 		Animation anim = rack.AddComponent<Animation>();
 		anim.clip = new AnimationClip("RackOpen", 0.4f);
 		BotCallAnimation call = rack.AddComponent<BotCallAnimation>();
@@ -343,10 +376,18 @@ static class Parts
 		body.useGravity = false;
 		// The missile flies at scale 0.1 (SetParent), so the box is ten times its size.
 		Box(go, Vector3.zero, new Vector3(10f, 10f, 20f), false);
+		// Launched (OnActivate), it grows to that scale and spins about its length.
 		TweenScale grow = go.AddComponent<TweenScale>();
-		grow.from = new Vector3(0.1f, 0.1f, 0.1f);
-		grow.to = Vector3.one;
+		grow.from = new Vector3(0.01f, 0.01f, 0.01f);
+		grow.to = new Vector3(0.1f, 0.1f, 0.1f);
 		grow.enabled = false;
+		BotTweenScale growOnLaunch = go.AddComponent<BotTweenScale>();
+		growOnLaunch.tween = grow;
+		growOnLaunch.tweenBack = false;
+		BotApplyTorque spin = go.AddComponent<BotApplyTorque>();
+		spin.body = body;
+		spin.axis = Vector3.forward;
+		spin.torque = 50f;
 		BotExplosionDamage boom = go.AddComponent<BotExplosionDamage>();
 		boom.eventReceiver = go;
 		boom.explosionSound = new AudioClip[] { Make.Clip("explosion", 1f) };

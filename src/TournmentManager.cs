@@ -59,11 +59,19 @@ public class TournmentManager : MonoBehaviour
 		currentTournment.currentMatch = 0;
 	}
 
-	public void PlayTutorialTournament()
+	/// <summary>
+	/// Starts a tournament from its first match, in one of its arenas.
+	/// </summary>
+	public void PlayTournament(TournmentStructure tournment)
 	{
-		SelectTournment(tutorialTournment);
+		SelectTournment(tournment);
 		GameSettings.instance.selectedArena = currentTournment.GetArenaName();
 		UITransitionManager.instance.BringLevel(GameConstants.battleSceneName);
+	}
+
+	public void PlayTutorialTournament()
+	{
+		PlayTournament(tutorialTournment);
 	}
 
 	private void KeepAlive(TournmentStructure tournment)

@@ -11,10 +11,8 @@ static class Fight
 		Application.LoadLevel("InitializationScene");
 		Player.Frame();
 		TournmentStructure t = GameObject.Find(tournment).GetComponent<TournmentStructure>();
-		TournmentManager.instance.SelectTournment(t);
+		TournmentManager.instance.PlayTournament(t);
 		t.currentMatch = match;
-		GameSettings.instance.selectedArena = t.GetArenaName();
-		UITransitionManager.instance.BringLevel(GameConstants.battleSceneName);
 		Player.Frame();
 		if (!ai) ((AIBehaviour)Object.FindObjectOfType(typeof(AIBehaviour))).enabled = false;
 		Player.Run(6f);
@@ -40,8 +38,62 @@ static class Fight
 	public static void Wreck(BotCore core) { core.SetHealth(-10000, true, false); }
 }
 
-public class BattleTests : GameTest
+public class BattleTests : MenuTest
 {
+	// A menu button starts its tournament at the first match, in one of its own arenas against one of its
+	// own challengers; after the final is won, the next press starts it over.
+	[Fact]
+	public void MenuButtonStartsItsTournamentInItsArenaAndAgainAfterTheFinal()
+	{
+		OpenMenu();
+		TournmentStructure iron = GameObject.Find("IronLeague").GetComponent<TournmentStructure>();
+		for (int round = 0; round < 2; round++)
+		{
+			Click("IronLeagueButton");
+			Player.Run(6f);
+			Assert.Same(iron, TournmentManager.instance.currentTournment);
+			Assert.Equal(0, iron.currentMatch);
+			Assert.Contains(EnvironmentManager.instance.name, iron.arenaName);
+			Assert.Contains(Fight.Foe.name, new[] { "Grinder", "Boomer", "Twins" });
+
+			// Won as its final: back to the menu.
+			iron.currentMatch = iron.totalMatches;
+			Fight.Wreck(Fight.Foe);
+			Player.Run(12f);
+			Click("ContinueButton");
+			Player.Run(1f);
+			Assert.Equal(GameConstants.mainMenuSceneName, Application.loadedLevelName);
+		}
+	}
+
+	// The night platform, picked on the duel screen, is open behind the player's spawn: driven backwards off
+	// it, the bot falls into the arena's trigger, loses a quarter of its health and is back at its spawn (the
+	// garage shown on the menu before leaves its core free to fall).
+	[Fact]
+	public void BotDrivenOffTheNightPlatformTakesFallDamageAndRespawns()
+	{
+		OpenMenu();
+		Click("DuelButton");
+		Click("ChangeArenaButton");
+		Click("StartDuelButton");
+		((AIBehaviour)Object.FindObjectOfType(typeof(AIBehaviour))).enabled = false;
+		Player.Run(6f);
+		Assert.Equal("ArenaPlatformNight", EnvironmentManager.instance.name);
+		BotCore me = Fight.Me;
+		Vector3 spawn = me.transform.position;
+		int health = Fight.Health(me);
+		// The stick: touched, then pulled fully back.
+		Player.SetTouch(true, new Vector2(160f, 120f));
+		Player.Frame();
+		Player.SetTouch(true, new Vector2(160f, 40f));
+		Player.Run(5f);
+		Assert.True(me.transform.position.y < 0f, "off the edge: " + me.transform.position);
+		Player.SetTouch(false, new Vector2(160f, 40f));
+		Player.Run(4f);
+		Assert.Equal(health - health / 4, Fight.Health(me));
+		Assert.True(Vector3.Distance(spawn, me.transform.position) < 10f, "back at " + me.transform.position);
+	}
+
 	[Fact]
 	public void WonMatchPaysThatMatchsPrizeAndAdvancesToTheNextChallenger()
 	{

@@ -47,7 +47,9 @@ public class BotPartsTests : GameTest
 		StartWith("Hammer");
 		BotCore me = Fight.Me, foe = Fight.Foe;
 		Transform head = me.pieces[0].GetComponentInChildren<BotImpactDamage>().transform;
+		TrailRenderer trail = head.GetComponent<TrailRenderer>();
 		Tap(KeyCode.K);
+		Assert.True(trail.enabled);
 		Pin(head, () => foe.transform.position, 0.1f);
 		Assert.Equal(300 - 40, Fight.Health(foe));
 		Pin(head, Far, 0.1f);
@@ -57,8 +59,9 @@ public class BotPartsTests : GameTest
 		Assert.Equal(300, Fight.Health(me));
 		Assert.Equal(120, Fight.Health(me.pieces[0]));
 
-		// Once the swing is over the head is harmless; the next swing hits in full again.
+		// Once the swing is over the head is harmless and draws no trail; the next swing hits in full again.
 		Pin(head, Far, 1.2f);
+		Assert.False(trail.enabled);
 		Pin(head, () => foe.transform.position, 0.1f);
 		Assert.Equal(250, Fight.Health(foe));
 		Pin(head, Far, 0.1f);
@@ -95,15 +98,35 @@ public class BotPartsTests : GameTest
 		Assert.Equal(300, Fight.Health(foe));
 		Assert.Equal(300, Fight.Health(me));
 
-		// The volley fired by the player lands on the challenger 25 ahead and spares the player's bot.
+		// The volley fired by the player lands on the challenger 25 ahead and spares the player's bot. Its
+		// missiles grow to their flight scale and spin; the hatch over them opens and is thrown off.
 		foe.transform.position = me.transform.position + me.transform.forward * 25f;
 		Player.Run(1f);
+		BotBreakJoint hatch = me.pieces[1].GetComponentInChildren<BotBreakJoint>();
 		Tap(KeyCode.I);
+		Player.Run(0.1f);
+		Transform missile = boom.transform;
+		Assert.InRange(missile.localScale.x, 0.01f, 0.09f);
+		Assert.True(missile.rigidbody.angularVelocity.magnitude > 0.5f);
 		Player.Run(2f);
+		Assert.Null(hatch.transform.parent);
+		Assert.Null(hatch.GetComponent<HingeJoint>());
+		Assert.Equal(new Vector3(0f, 0f, -1f), hatch.body.centerOfMass);
 		Assert.True(Fight.Health(foe) < 300);
 		Assert.True(Fight.Health(foeHammer) < 110);
 		Assert.Equal(300, Fight.Health(me));
 		Assert.Equal(120, Fight.Health(me.pieces[1]));
+	}
+
+	// The heavy core's own script puts its centre of mass at its ballast, at the bottom of its body.
+	[Fact]
+	public void HeavyCoreHasItsCentreOfMassAtItsBallast()
+	{
+		BattlebotUtils.BotInformation bot = GameKeys.LoadSelectedBattlebot();
+		bot.Core = "CoreHeavy";
+		GameKeys.SaveBattlebot(BattlebotUtils.BattlebotToString(bot));
+		Fight.Start("QuickMatch", 0, false);
+		Assert.Equal(new Vector3(0f, -1.75f, 0f), Fight.Me.rigidbody.centerOfMass);
 	}
 
 	// A held saw drains its battery. Held again with too little left, it lets go when its drain (3) or

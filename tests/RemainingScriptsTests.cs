@@ -403,7 +403,8 @@ public class RemainingScriptsTests : GameTest
 	{
 		Load("InitializationScene");
 		GameSettings.instance.SetJoystickAccelerometer(true);
-		Load(GameConstants.battleSceneName);
+		TournmentManager.instance.PlayTutorialTournament();
+		Player.Frame();
 		BotCore core = InputHandler.instance.ControlledCore;
 		// The fight starts after the show-off; until then the bot takes no input.
 		for (int i = 0; i < 30 * 20 && !core.IsFuntional; i++) Player.Frame();

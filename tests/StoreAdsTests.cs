@@ -85,7 +85,7 @@ public class StoreAdsTests : GameTest
 		Assert.Equal("main_menu", Chartboost.shownInterstitials[menuAds].ToString());
 
 		// The post-match screen within 50 s of the menu's interstitial: none.
-		Click("TournamentButton");
+		Click("ScrapCupButton");
 		Player.Run(6f);
 		LadderDuelTests.KnockOutChallenger();
 		Player.Run(1f);

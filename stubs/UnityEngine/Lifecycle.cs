@@ -215,6 +215,11 @@ namespace UnityEngine
 					{
 						foreach (GameObject go in objects.ToArray())
 							if (!go._destroyed && (object)go._transform._parent == null && !go._keep) DestroyNow(go);
+						// Unity unloads unused assets on a level load, so a resource changed at run time (e.g. a prefab's
+						// rigidbody constraints) is loaded fresh afterwards.
+						Func<GameObject> build;
+						foreach (string path in new List<string>(resources.Keys))
+							if (builders.TryGetValue(resources[path], out build)) resources[path] = MakeAsset(build);
 						Application.loadedLevelName = load.Key;
 					}
 					Build(scenes[load.Key]);

@@ -33,6 +33,8 @@ namespace UnityEngine
 
 		static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
+		// How each asset was built, so that a level load can load it fresh (ProcessLoads).
+		static Dictionary<Object, Func<GameObject>> builders = new Dictionary<Object, Func<GameObject>>(ReferenceEqualityComparer.Instance);
 		static bool inFrame;
 		static double fixedAccum;
 
@@ -52,6 +54,7 @@ namespace UnityEngine
 			MonoBehaviour.coroutines.Clear();
 			scenes.Clear();
 			resources.Clear();
+			builders.Clear();
 			Time.Reset();
 			Input.Reset();
 			fixedAccum = 0;
@@ -99,9 +102,12 @@ namespace UnityEngine
 
 		public static GameObject MakeAsset(Func<GameObject> build)
 		{
+			GameObject asset;
 			assetDepth++;
-			try { return build(); }
+			try { asset = build(); }
 			finally { assetDepth--; }
+			builders[asset] = build;
+			return asset;
 		}
 
 		public static void Frame()
