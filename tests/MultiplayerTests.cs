@@ -78,6 +78,15 @@ public class MultiplayerTests : GameTest, IDisposable
 		return all;
 	}
 
+	// The lobby's Join: the address typed into the text box that opens.
+	static void Join(string address)
+	{
+		Click("JoinGameButton");
+		Assert.True(TextboxManager.instance.textboxCamera.enabled);
+		TextboxManager.instance.SetText(address);
+		Click("TextboxOkButton");
+	}
+
 	static string BotText(string name)
 	{
 		BattlebotUtils.BotInformation bot = GameKeys.LoadSelectedBattlebot();
@@ -89,10 +98,7 @@ public class MultiplayerTests : GameTest, IDisposable
 	public void JoinIgnoresAnEmptyAddressGoesToTheTypedOneAndShowsAFailedJoin()
 	{
 		Lobby();
-		Click("JoinGameButton");
-		Assert.True(TextboxManager.instance.textboxCamera.enabled);
-		TextboxManager.instance.SetText("");
-		Click("TextboxOkButton");
+		Join("");
 		Player.Run(0.3f);
 		Assert.False(PopupShown);
 
@@ -100,9 +106,7 @@ public class MultiplayerTests : GameTest, IDisposable
 		host.Start();
 		try
 		{
-			Click("JoinGameButton");
-			TextboxManager.instance.SetText("127.0.0.1");
-			Click("TextboxOkButton");
+			Join("127.0.0.1");
 			Assert.True(Until(() => host.Pending()), "the join did not reach 127.0.0.1 at the game's port");
 			Player.Run(0.2f);
 			Assert.Equal(Localization.Get("connecting_to_game"), Popup);
@@ -121,9 +125,7 @@ public class MultiplayerTests : GameTest, IDisposable
 		host.Start();
 		try
 		{
-			Click("JoinGameButton");
-			TextboxManager.instance.SetText("127.0.0.1");
-			Click("TextboxOkButton");
+			Join("127.0.0.1");
 			mp.SendMessage("OnConnectedToServer");
 			Player.Run(0.2f);
 			Assert.True(mp.multiplayerPanels[1].activeSelf);
