@@ -4,8 +4,6 @@ using UnityEngine;
 static class BattleScenes
 {
 	public static readonly string[] Arenas = { "ArenaPlatform", "ArenaPlatformNight", "ArenaScrapyard", "ArenaScrapyardNight" };
-	// The regular tournaments MakeTournaments builds, each started by its own menu button.
-	public static readonly string[] Cups = { "ScrapCup", "IronLeague" };
 
 	public static void Register()
 	{
@@ -249,16 +247,22 @@ static class BattleScenes
 		Parts.Mesh("Mesh", go.transform, Vector3.zero, size);
 	}
 
-	// The tournaments the persistent TournmentManager holds: tutorial, quick match, ladder match and two regular ones.
+	// The tournaments the persistent TournmentManager holds: tutorial, quick match and ladder match.
 	public static TournmentStructure[] MakeTournaments(Transform parent)
 	{
-		string launcher = GameConstants.PATH_ACTIVE_PIECES + "Launcher";
 		TournmentStructure tutorial = Tournment("TutorialTournment", parent, "tutorial", 0, 1, new[] { "ArenaPlatform" }, new[] { 250 }, 0.5f, 0.5f,
 			Bot("Rookie", "CoreBasic", "Battery1", "Generator1", 0, "Hammer"));
 		TournmentStructure quick = Tournment("QuickMatch", parent, "quickmatch", 0, 1, Arenas, new[] { 400 }, 1f, 1f,
 			Bot("Sparring", "CoreBasic", "Battery1", "Generator1", 0, "Hammer"));
 		TournmentStructure ladder = Tournment("LadderMatch", parent, "ladder", 0, 1, new[] { "ArenaPlatform", "ArenaScrapyard" }, new[] { 300 }, 1f, 1f,
 			Bot("Ladder", "CoreBasic", "Battery1", "Generator1", 0, "Hammer"));
+		return new TournmentStructure[] { tutorial, quick, ladder };
+	}
+
+	// The regular tournaments, built with the main menu (each run starts on a fresh structure), each started by its own menu button.
+	public static TournmentStructure[] MakeCups(Transform parent)
+	{
+		string launcher = GameConstants.PATH_ACTIVE_PIECES + "Launcher";
 		TournmentStructure scrap = Tournment("ScrapCup", parent, "tournment01", 1, 3, new[] { "ArenaPlatform", "ArenaScrapyard" }, new[] { 300, 500, 800 }, 0.8f, 0.8f,
 			Bot("Rusty", "CoreBasic", "Battery1", "Generator1", 0, "Hammer"),
 			Bot("Buzz", "CoreBasic", "Battery1", "Generator1", 1, "Saw"),
@@ -275,7 +279,7 @@ static class BattleScenes
 		iron.prizePiece = new[] { launcher, GameConstants.PATH_BATTERIES + "Battery2" };
 		iron.prizePieceChances = new[] { 1f, 1f };
 		iron.ladderScoreReward = 100;
-		return new TournmentStructure[] { tutorial, quick, ladder, scrap, iron };
+		return new TournmentStructure[] { scrap, iron };
 	}
 
 	static TournmentStructure Tournment(string name, Transform parent, string id, int level, int matches, string[] arenas, int[] prizes,

@@ -287,9 +287,9 @@ static partial class MenuScenes
 		credits.creditLabels = new UILabel[] { Make.Label("CreditsLabel", panel), Make.Label("GarageCredits", garage.transform) };
 		Button("GarageButton", panel, "Garage", garage.gameObject, "ShowGarage");
 		Button("KPSButton", panel, "+KPS", garage.gameObject, "ShopKPS");
-		// A button for each of the kept manager's regular tournaments.
-		foreach (string cup in BattleScenes.Cups)
-			Button(cup + "Button", panel, cup, TournmentManager.instance.gameObject, "PlayTournament", GameObject.Find(cup).GetComponent<TournmentStructure>());
+		// A button for each regular tournament, started through the kept manager.
+		foreach (TournmentStructure cup in BattleScenes.MakeCups(Make.Go("Tournments").transform))
+			Button(cup.name + "Button", panel, cup.name, TournmentManager.instance.gameObject, "PlayTournament", cup);
 		LoadButton("DuelButton", panel, "Duel", "Duel");
 
 		// Ladder: the ranked bots and the player's row, shown by the LadderButton.

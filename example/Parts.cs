@@ -376,14 +376,12 @@ static class Parts
 		body.useGravity = false;
 		// The missile flies at scale 0.1 (SetParent), so the box is ten times its size.
 		Box(go, Vector3.zero, new Vector3(10f, 10f, 20f), false);
-		// Launched (OnActivate), it grows to that scale and spins about its length.
-		TweenScale grow = go.AddComponent<TweenScale>();
-		grow.from = new Vector3(0.01f, 0.01f, 0.01f);
-		grow.to = new Vector3(0.1f, 0.1f, 0.1f);
-		grow.enabled = false;
-		BotTweenScale growOnLaunch = go.AddComponent<BotTweenScale>();
-		growOnLaunch.tween = grow;
-		growOnLaunch.tweenBack = false;
+		// Launched (OnActivate), it swells from that scale and back (tweenBack), at every launch, and spins about its length.
+		TweenScale swell = go.AddComponent<TweenScale>();
+		swell.from = new Vector3(0.1f, 0.1f, 0.1f);
+		swell.to = new Vector3(0.15f, 0.15f, 0.15f);
+		swell.enabled = false;
+		go.AddComponent<BotTweenScale>().tween = swell;
 		BotApplyTorque spin = go.AddComponent<BotApplyTorque>();
 		spin.body = body;
 		spin.axis = Vector3.forward;

@@ -1,15 +1,22 @@
 // Issue 5: a tournament match in the example's battle scene, from its start to the post-match rewards.
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Starts a match of one of the example's tournaments (MakeTournaments) as the menu would, and runs the
-// show-off until both bots fight. Without the AI the challenger stands still at its spawn.
+// Starts a match of one of the example's tournaments (the kept manager's or the menu's) as the menu would,
+// and runs the show-off until both bots fight. Without the AI the challenger stands still at its spawn.
 static class Fight
 {
 	public static BattleSceneManager Start(string tournment, int match = 0, bool ai = true)
 	{
 		Application.LoadLevel("InitializationScene");
 		Player.Frame();
+		if (GameObject.Find(tournment) == null)
+		{
+			GameKeys.SetTutorialEnabled("tutorial_menu", false);
+			Application.LoadLevel(GameConstants.mainMenuSceneName);
+			Player.Frame();
+		}
 		TournmentStructure t = GameObject.Find(tournment).GetComponent<TournmentStructure>();
 		TournmentManager.instance.PlayTournament(t);
 		t.currentMatch = match;
@@ -40,29 +47,34 @@ static class Fight
 
 public class BattleTests : MenuTest
 {
-	// A menu button starts its tournament at the first match, in one of its own arenas against one of its
-	// own challengers; after the final is won, the next press starts it over.
+	// A menu button starts its tournament at the first match, in one of its own arenas; each run, the one
+	// started again after the final too, meets each of its challengers once.
 	[Fact]
-	public void MenuButtonStartsItsTournamentInItsArenaAndAgainAfterTheFinal()
+	public void MenuButtonStartsItsTournamentAndEachRunMeetsEveryChallengerOnce()
 	{
 		OpenMenu();
-		TournmentStructure iron = GameObject.Find("IronLeague").GetComponent<TournmentStructure>();
+		// A seed under which a structure kept from the last run would meet a challenger twice.
+		Random.seed = 3;
 		for (int round = 0; round < 2; round++)
 		{
-			Click("IronLeagueButton");
-			Player.Run(6f);
-			Assert.Same(iron, TournmentManager.instance.currentTournment);
-			Assert.Equal(0, iron.currentMatch);
-			Assert.Contains(EnvironmentManager.instance.name, iron.arenaName);
-			Assert.Contains(Fight.Foe.name, new[] { "Grinder", "Boomer", "Twins" });
-
-			// Won as its final: back to the menu.
-			iron.currentMatch = iron.totalMatches;
-			Fight.Wreck(Fight.Foe);
-			Player.Run(12f);
-			Click("ContinueButton");
+			Click("ScrapCupButton");
+			TournmentStructure scrap = TournmentManager.instance.currentTournment;
+			Assert.Equal("ScrapCup", scrap.name);
+			List<string> foes = new List<string>();
+			for (int match = 0; match < scrap.totalMatches; match++)
+			{
+				Player.Run(6f);
+				Assert.Equal(match, scrap.currentMatch);
+				Assert.Contains(EnvironmentManager.instance.name, scrap.arenaName);
+				foes.Add(Fight.Foe.name);
+				Fight.Wreck(Fight.Foe);
+				Player.Run(12f);
+				Click("ContinueButton");
+			}
 			Player.Run(1f);
 			Assert.Equal(GameConstants.mainMenuSceneName, Application.loadedLevelName);
+			foes.Sort();
+			Assert.Equal(new[] { "Buzz", "Crusher", "Rusty" }, foes);
 		}
 	}
 

@@ -99,14 +99,14 @@ public class BotPartsTests : GameTest
 		Assert.Equal(300, Fight.Health(me));
 
 		// The volley fired by the player lands on the challenger 25 ahead and spares the player's bot. Its
-		// missiles grow to their flight scale and spin; the hatch over them opens and is thrown off.
+		// missiles swell from their flight scale and spin, at every volley; the hatch over them opens and is thrown off.
 		foe.transform.position = me.transform.position + me.transform.forward * 25f;
 		Player.Run(1f);
 		BotBreakJoint hatch = me.pieces[1].GetComponentInChildren<BotBreakJoint>();
 		Tap(KeyCode.I);
 		Player.Run(0.1f);
 		Transform missile = boom.transform;
-		Assert.InRange(missile.localScale.x, 0.01f, 0.09f);
+		Assert.InRange(missile.localScale.x, 0.101f, 0.14f);
 		Assert.True(missile.rigidbody.angularVelocity.magnitude > 0.5f);
 		Player.Run(2f);
 		Assert.Null(hatch.transform.parent);
@@ -116,6 +116,9 @@ public class BotPartsTests : GameTest
 		Assert.True(Fight.Health(foeHammer) < 110);
 		Assert.Equal(300, Fight.Health(me));
 		Assert.Equal(120, Fight.Health(me.pieces[1]));
+		Tap(KeyCode.I);
+		Player.Run(0.1f);
+		Assert.InRange(missile.localScale.x, 0.101f, 0.14f);
 	}
 
 	// The heavy core's own script puts its centre of mass at its ballast, at the bottom of its body.
