@@ -124,8 +124,8 @@ static partial class MenuScenes
 		}
 		Transform garagePanel = panels[0].transform, weaponsPanel = panels[1].transform, enginesPanel = panels[2].transform;
 
-		// The chosen part's buttons, with the garage panel: out of sight in the others, the shop's among them.
-		Transform parts = Make.Go("PartButtons", garagePanel).transform;
+		// The chosen part's buttons, shown with every panel (Garage shows and hides Upgrade for each kind of part).
+		Transform parts = Make.Go("PartButtons", t).transform;
 		Button("PreviousPieceButton", parts, "<", go, "OnPreviousPiece");
 		Nav(Button("NextPieceButton", parts, ">", go, "OnNextPiece"), 0f, -150f);
 		g.labelButtonBuyEquip = Button("EquipButton", parts, "Equip", go, "EquipPart").GetComponentInChildren<UILabel>();

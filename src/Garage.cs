@@ -306,8 +306,6 @@ public class Garage : MonoBehaviour
 
 	private bool initialized_battlebot;
 
-	private int current_price;
-
 	private int current_panel;
 
 	private float cached_hp;
@@ -934,9 +932,6 @@ public class Garage : MonoBehaviour
 					// Freezes vertical movement and tilt, so the display bot can only spin around
 					// Y.
 					selected_core.rigidbody.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
-					// current_price is only set for cores and movement systems here. BuyPart
-					// charges this value.
-					current_price = selected_core.price;
 					if (selected_movement_system)
 					{
 						selected_core.SetMovementSystem(selected_movement_system);
@@ -990,7 +985,6 @@ public class Garage : MonoBehaviour
 					// store entry can be previewed.
 					selected_movement_system = store_movement_systems[current_inventory_selection];
 					selected_core.SetMovementSystem(selected_movement_system);
-					current_price = selected_movement_system.price;
 				}
 				break;
 			case BattlebotUtils.BotPartType.active_piece:
@@ -1135,16 +1129,15 @@ public class Garage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Charges current_price. This value is set by the last ViewPart of a core or movement system,
-	/// or by UpdateShopDisplay.
+	/// Charges the price of currentSelection, the part the confirmation popup names.
 	/// </summary>
 	private void BuyPart()
 	{
-		if (GameKeys.GetPlayerCredits() >= current_price)
+		if (GameKeys.GetPlayerCredits() >= currentSelection.price)
 		{
 			BattlebotUtils.AddToBotInventory(currentSelection.name, selection);
 			// A negative amount subtracts credits.
-			GameKeys.SetPlayerCredits(-current_price, false);
+			GameKeys.SetPlayerCredits(-currentSelection.price, false);
 			SelectPart();
 			AudioManager.instance.PlaySound(gameObject, null, soundConfirm);
 		}
@@ -1233,9 +1226,7 @@ public class Garage : MonoBehaviour
 			return;
 		}
 		int printableAttributes = 0;
-		// The weight is read from the piece passed in, before currentSelection is rebound below.
-		// It can therefore belong to the previous selection.
-		float piece_weight = piece.weight;
+		// Each case binds currentSelection to the part it shows, and shows that part's weight.
 		switch (selectionType)
 		{
 			case BattlebotUtils.BotPartType.core:
@@ -1280,9 +1271,9 @@ public class Garage : MonoBehaviour
 				coreAttributeNames[printableAttributes].enabled = true;
 				coreAttributeNames[printableAttributes].text = Localization.Get("weight");
 				coreAttributeValues[printableAttributes].enabled = true;
-				coreAttributeValues[printableAttributes].text = piece_weight.ToString();
+				coreAttributeValues[printableAttributes].text = currentSelection.weight.ToString();
 				coreAttributeBars[printableAttributes].gameObject.SetActive(true);
-				coreAttributeBars[printableAttributes].value = piece_weight / GameConstants.maximumPieceWeight;
+				coreAttributeBars[printableAttributes].value = currentSelection.weight / GameConstants.maximumPieceWeight;
 				printableAttributes++;
 
 				if (string.IsNullOrEmpty(currentSelection.teamID))
@@ -1386,9 +1377,9 @@ public class Garage : MonoBehaviour
 					weaponAttributeNames[printableAttributes].enabled = true;
 					weaponAttributeNames[printableAttributes].text = Localization.Get("weight");
 					weaponAttributeValues[printableAttributes].enabled = true;
-					weaponAttributeValues[printableAttributes].text = piece_weight.ToString();
+					weaponAttributeValues[printableAttributes].text = currentSelection.weight.ToString();
 					weaponAttributeBars[printableAttributes].gameObject.SetActive(true);
-					weaponAttributeBars[printableAttributes].value = piece_weight / GameConstants.maximumPieceWeight;
+					weaponAttributeBars[printableAttributes].value = currentSelection.weight / GameConstants.maximumPieceWeight;
 					printableAttributes++;
 				}
 
@@ -1423,9 +1414,9 @@ public class Garage : MonoBehaviour
 				engineAttributeNames[printableAttributes].enabled = true;
 				engineAttributeNames[printableAttributes].text = Localization.Get("weight");
 				engineAttributeValues[printableAttributes].enabled = true;
-				engineAttributeValues[printableAttributes].text = piece_weight.ToString();
+				engineAttributeValues[printableAttributes].text = currentSelection.weight.ToString();
 				engineAttributeBars[printableAttributes].gameObject.SetActive(true);
-				engineAttributeBars[printableAttributes].value = piece_weight / GameConstants.maximumPieceWeight;
+				engineAttributeBars[printableAttributes].value = currentSelection.weight / GameConstants.maximumPieceWeight;
 				printableAttributes++;
 
 				Vector3 batteryScale = spriteEngineIcon.cachedTransform.localScale;
@@ -1455,9 +1446,9 @@ public class Garage : MonoBehaviour
 				engineAttributeNames[printableAttributes].enabled = true;
 				engineAttributeNames[printableAttributes].text = Localization.Get("weight");
 				engineAttributeValues[printableAttributes].enabled = true;
-				engineAttributeValues[printableAttributes].text = piece_weight.ToString();
+				engineAttributeValues[printableAttributes].text = currentSelection.weight.ToString();
 				engineAttributeBars[printableAttributes].gameObject.SetActive(true);
-				engineAttributeBars[printableAttributes].value = piece_weight / GameConstants.maximumPieceWeight;
+				engineAttributeBars[printableAttributes].value = currentSelection.weight / GameConstants.maximumPieceWeight;
 				printableAttributes++;
 
 				Vector3 generatorScale = spriteEngineIcon.cachedTransform.localScale;
@@ -3255,6 +3246,7 @@ public class Garage : MonoBehaviour
 				UINavigationHelper.instance.SelectObject(shopWeaponWidgets[0].gameObject);
 				break;
 			case BattlebotUtils.BotPartType.generator:
+				shopCategory = BattlebotUtils.BotPartType.battery;
 				currentShopSelection = store_batteries[0].GetComponent<BotComponent>();
 				panelShopEngines.gameObject.SetActive(true);
 				panelShopWeapons.gameObject.SetActive(false);
@@ -3291,6 +3283,7 @@ public class Garage : MonoBehaviour
 		switch (shopCategory)
 		{
 			case BattlebotUtils.BotPartType.active_piece:
+				weaponAttributeNames[0].cachedTransform.parent.gameObject.SetActive(true);
 				for (int i = 0; i < weaponAttributeNames.Length; i++)
 				{
 					weaponAttributeNames[i].enabled = false;
@@ -3406,9 +3399,7 @@ public class Garage : MonoBehaviour
 				break;
 		}
 
-		// Sets the price BuyPart would charge. The sell buttons are hidden because shop items are
-		// not owned.
-		current_price = currentShopSelection.price;
+		// The sell buttons are hidden because shop items are not owned.
 		labelPieceName.text = currentShopSelection.id.ToUpper();
 		labelWeaponName.text = labelPieceName.text;
 		labelEngineName.text = labelPieceName.text;

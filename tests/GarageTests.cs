@@ -76,6 +76,10 @@ public class GarageTests : MenuTest
 		Click("WeaponItem1");
 		Assert.Equal("Launcher", Garage.selected_active_pieces[1].name);
 		Assert.Equal("Hammer", Garage.selected_active_pieces[0].name);
+		// The part buttons stay with the weapons panel once the garage panel has faded out.
+		Player.Run(0.4f);
+		Click("SaveButton");
+		Assert.Equal("Launcher", GameKeys.LoadSelectedBattlebot().ActivePieces[1]);
 	}
 
 	// A finger pressing a list entry and lifting it over a weapon slot.
@@ -102,14 +106,31 @@ public class GarageTests : MenuTest
 		Assert.Equal("Saw", Garage.selected_active_pieces[1].name);
 	}
 
+	// An empty slot hides the weapon stats; the shop's weapon shows them again.
 	[Fact]
-	public void TheShopShowsItsItemsStatsButNotTheChosenPartsButtons()
+	public void TheShopShowsItsWeaponsStatsAfterAnEmptySlot()
 	{
 		OpenGarage();
+		Click("WeaponsButton");
+		Click("WeaponSlot1");
 		Click("ShopButton");
 		Player.Run(0.4f);
 		Assert.Equal("40", Text("WeaponStatValue0"));
-		Assert.Null(GameObject.Find("EquipButton"));
+	}
+
+	// The engines tab opens on the first battery, shown and bought as a battery.
+	[Fact]
+	public void TheShopsEnginesTabSellsItsFirstBatteryAsABattery()
+	{
+		OpenGarage();
+		Click("ShopButton");
+		Click("ShopEnginesTab");
+		Assert.Equal("100", Text("EngineStatValue0"));
+		Click("BuyShopEngineButton");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(new[] { "Battery1", "Battery1" }, Inventory.Battery);
+		Assert.Equal(new[] { "Generator1" }, Inventory.Generator);
 	}
 
 	[Fact]
@@ -155,8 +176,12 @@ public class GarageTests : MenuTest
 	{
 		OpenGarage();
 		Click("NextPieceButton");
+		// A look at the shop between (its first weapon at 400) leaves the price the popup names.
+		Click("ShopButton");
+		Click("CoreButton");
 		Click("EquipButton");
 		Settle();
+		Assert.Equal(string.Format(Localization.Get("purchase_confirmation"), "COREHEAVY", 2500), Popup);
 		Click("PopupButton01");
 		Assert.Equal(2500, Credits);
 		Assert.Equal(new[] { "CoreBasic", "CoreHeavy" }, Inventory.Core);
@@ -234,6 +259,9 @@ public class GarageTests : MenuTest
 	{
 		OpenGarage();
 		Click("BatteryButton");
+		Player.Run(0.4f);
+		// The battery's weight, not the core's shown before.
+		Assert.Equal("60", Text("EngineStatValue1"));
 		Click("UpgradeButton");
 		Settle();
 		Click("PopupButton01");
