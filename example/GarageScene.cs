@@ -133,7 +133,7 @@ static partial class MenuScenes
 		g.buttonRemove = Button("RemoveButton", parts, "Remove", go, "RemovePart");
 		g.buttonCancelView = Button("CancelViewButton", parts, "Cancel", go, "LoadFromCache");
 		Button("InfoButton", parts, "?", go, "ShowInformation");
-		g.buttonBack = Button("SaveButton", parts, "Save", go, "SaveChanges");
+		g.buttonBack = Nav(Button("SaveButton", parts, "Save", go, "SaveChanges"), 250f, -150f);
 
 		// Garage panel: the bot, the chosen core or wheels, its stats and the skins.
 		g.labelBotName = new UILabel[] { Make.Label("GarageBotName", garagePanel) };

@@ -98,7 +98,12 @@ static partial class MenuScenes
 
 	static GameObject Toggle(string name, Transform parent, string caption, GameObject target, bool state)
 	{
-		GameObject go = Make.Button(name, parent, caption);
+		return Activate(Make.Button(name, parent, caption), target, state);
+	}
+
+	// A button's own UIButtonActivate, beside what else its click does.
+	static GameObject Activate(GameObject go, GameObject target, bool state)
+	{
 		ClickActivate click = go.AddComponent<ClickActivate>();
 		click.target = target;
 		click.state = state;
@@ -243,7 +248,7 @@ static partial class MenuScenes
 		offer.gameObject.AddComponent<CurrencyOfferActions>();
 		Button("BestOfferButton", cam, "Best offer", offer.gameObject, "OfferKPS");
 		Button("WatchVideoButton", cam, "Free KPS: watch a video", offer.gameObject, "ShowRewardedVideo");
-		Button("CurrencyOfferCloseButton", cam, "Close", offer.gameObject, "Dismiss");
+		Nav(Button("CurrencyOfferCloseButton", cam, "Close", offer.gameObject, "Dismiss"), 0f, -100f);
 
 		Make.Add<AdMobHandler>("AdMobHandler");
 
@@ -285,7 +290,9 @@ static partial class MenuScenes
 		Transform panel = Make.Go("MenuPanel", cam.transform).transform;
 		CreditsLabelManager credits = Make.Add<CreditsLabelManager>("CreditsLabelManager", root.transform);
 		credits.creditLabels = new UILabel[] { Make.Label("CreditsLabel", panel), Make.Label("GarageCredits", garage.transform) };
-		Button("GarageButton", panel, "Garage", garage.gameObject, "ShowGarage");
+		// The menu's buttons hide while the garage is open; Save, which closes it, shows them again.
+		Activate(Button("GarageButton", panel, "Garage", garage.gameObject, "ShowGarage"), panel.gameObject, false);
+		Activate(garage.buttonBack, panel.gameObject, true);
 		Button("KPSButton", panel, "+KPS", garage.gameObject, "ShopKPS");
 		// A button for each regular tournament, started through the kept manager.
 		foreach (TournmentStructure cup in BattleScenes.MakeCups(Make.Go("Tournments").transform))
@@ -310,7 +317,8 @@ static partial class MenuScenes
 		ladderGrid.cellHeight = 60f;
 		ladderUI.ladderGrid = ladderGrid.gameObject;
 		ladderUI.ladderPlayerInfoPrefab = Player.MakeAsset(LadderRow);
-		Toggle("LadderCloseButton", ladderPanel.transform, "Close", ladderPanel, false);
+		// Beside the menu's LadderButton that opens it.
+		Nav(Toggle("LadderCloseButton", ladderPanel.transform, "Close", ladderPanel, false), -200f, -100f);
 		ladderPanel.SetActive(false);
 		Toggle("LadderButton", panel, "Ladder", ladderPanel, true);
 		menu.ladderUI = ladderUI;
@@ -395,7 +403,8 @@ static partial class MenuScenes
 		Button("JoinGameButton", lobby.transform, "Join", go, "JoinGame");
 		Button("RefreshHostsButton", lobby.transform, "Refresh", go, "RefreshHosts");
 		Button("MultiplayerHelpButton", lobby.transform, "?", go, "ShowHelp");
-		Toggle("MultiplayerCloseButton", lobby.transform, "Back", go, false);
+		// Beside the menu's MultiplayerButton that opens it.
+		Nav(Toggle("MultiplayerCloseButton", lobby.transform, "Back", go, false), -200f, -150f);
 
 		GameObject room = Make.Go("RoomPanel", go.transform);
 		mp.ipLabel = Make.Label("IPLabel", room.transform);
@@ -429,8 +438,8 @@ static partial class MenuScenes
 
 	static void Duel()
 	{
-		GameObject ui = Make.Go("DuelUI", null, UI);
-		Make.UiCamera("DuelCamera", ui.transform, "UI");
+		// The widgets under the camera, where UINavigationHelper finds the one a first push of the pad selects.
+		Transform ui = Make.UiCamera("DuelCamera", Make.Go("DuelUI", null, UI).transform, "UI").transform;
 		GameObject go = Make.Go("DuelManager");
 		DuelManager duel = go.AddComponent<DuelManager>();
 		duel.m_selectableBots = new BotInformationPrefab[] {
@@ -448,20 +457,20 @@ static partial class MenuScenes
 			duel.m_displayPivots[i] = Make.Go("DuelPivot" + i, stage).transform;
 			duel.m_displayPivots[i].localPosition = new Vector3(-15f + 30f * i, 0f, 0f);
 			duel.m_displayPivots[i].rotation = Quaternion.Euler(0f, 90f - 180f * i, 0f);
-			duel.m_botNames[i] = Make.Label("DuelBotName" + i, ui.transform);
-			Button("PreviousBot" + i + "Button", ui.transform, "<", go, "PreviousBot", i);
-			Button("NextBot" + i + "Button", ui.transform, ">", go, "NextBot", i);
+			duel.m_botNames[i] = Make.Label("DuelBotName" + i, ui);
+			Button("PreviousBot" + i + "Button", ui, "<", go, "PreviousBot", i);
+			Button("NextBot" + i + "Button", ui, ">", go, "NextBot", i);
 		}
 
 		string[] arenas = BattleScenes.Arenas;
 		duel.m_arenaPictures = new Texture2D[arenas.Length];
 		for (int i = 0; i < arenas.Length; i++) duel.m_arenaPictures[i] = Make.Texture(arenas[i]);
-		duel.m_arenaTexture = Make.Add<UITexture>("DuelArenaPicture", ui.transform);
+		duel.m_arenaTexture = Make.Add<UITexture>("DuelArenaPicture", ui);
 		duel.m_arenaTexture.mainTexture = duel.m_arenaPictures[0];
-		Live("DuelArenaName", ui.transform, () => duel.m_arenaTexture.mainTexture != null ? duel.m_arenaTexture.mainTexture.name : "");
-		Button("ChangeArenaButton", ui.transform, "Arena", go, "ChangeArena");
-		Button("StartDuelButton", ui.transform, "Fight", go, "StartBattle").AddComponent<UIKeyNavigation>();
-		LoadButton("DuelBackButton", ui.transform, "Back", GameConstants.mainMenuSceneName);
+		Live("DuelArenaName", ui, () => duel.m_arenaTexture.mainTexture != null ? duel.m_arenaTexture.mainTexture.name : "");
+		Button("ChangeArenaButton", ui, "Arena", go, "ChangeArena");
+		Button("StartDuelButton", ui, "Fight", go, "StartBattle").AddComponent<UIKeyNavigation>();
+		Nav(LoadButton("DuelBackButton", ui, "Back", GameConstants.mainMenuSceneName), 0f, -100f);
 
 		TournmentStructure t = Make.Add<TournmentStructure>("DuelTournment", go.transform);
 		t.tournmentID = "duel";

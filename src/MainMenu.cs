@@ -29,6 +29,10 @@ public class MainMenu : MonoBehaviour
 	{
 		// Back from an online match, the menu is single player again.
 		GameSettings.instance.isMultiplayer = false;
+		// Keys and pad start on the menu's first button; a tutorial or popup opened below selects its own.
+		UIKeyNavigation first = transform.root.GetComponentInChildren<UIKeyNavigation>();
+		if(first != null)
+			UICamera.selectedObject = first.gameObject;
 		if(ladderUI != null)
 			ladderUI.Initialize();
 		AdManager.ShowMenuInterstitial();

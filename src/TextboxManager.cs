@@ -16,6 +16,8 @@ public class TextboxManager : OverlayManager
 	public UILabel labelInput;
 
 	private ConfirmText onConfirm;
+	// The keys' and pad's selection before the box opened, given back when it closes.
+	private GameObject m_selectionBefore;
 
 	void Awake()
 	{
@@ -50,6 +52,8 @@ public class TextboxManager : OverlayManager
 		// Opened again while open: the saved states are the ones from before the first opening.
 		if(textboxCamera.enabled)
 			ReturnCameraStates();
+		else
+			m_selectionBefore = UICamera.selectedObject;
 
 		onConfirm = onOk;
 		labelMessage.text = message;
@@ -60,6 +64,8 @@ public class TextboxManager : OverlayManager
 
 		textboxCamera.enabled = true;
 		textboxCamera.cachedCamera.enabled = true;
+		// Keys and pad start on the box's first button (OK).
+		UICamera.selectedObject = textboxCamera.GetComponentInChildren<UIKeyNavigation>().gameObject;
 	}
 
 	public void SetText(string text)
@@ -93,5 +99,6 @@ public class TextboxManager : OverlayManager
 		textboxCamera.enabled = false;
 
 		textboxCamera.cachedCamera.gameObject.SetActive(false);
+		UICamera.selectedObject = m_selectionBefore;
 	}
 }

@@ -189,13 +189,21 @@ public class BattleTests : MenuTest
 		Assert.Equal(!playerWins, GameObject.Find("LoserLabel") != null);
 	}
 
+	static void HoldStart()
+	{
+		Player.SetButton("joystick 1 button 10", true);
+		Player.Frame();
+		Player.Frame();
+		Player.SetButton("joystick 1 button 10", false);
+		Player.Frame();
+	}
+
 	[Fact]
 	public void PauseStopsTheFightAndResumeOrRestartGoOn()
 	{
 		BattleSceneManager bsm = Fight.Start("QuickMatch");
-		Player.SetKey(KeyCode.Escape, true);
-		Player.Frame();
-		Player.SetKey(KeyCode.Escape, false);
+		// The pad's start button, held for some frames, pauses once; its next press resumes.
+		HoldStart();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GameObject.Find("PausePanel") != null);
 		string timer = bsm.labelTimer.text;
@@ -204,7 +212,7 @@ public class BattleTests : MenuTest
 		Assert.Equal(timer, bsm.labelTimer.text);
 		Assert.Equal(foe, Fight.Foe.transform.position);
 
-		bsm.ResumeGame();
+		HoldStart();
 		Player.Run(2f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.NotEqual(timer, bsm.labelTimer.text);

@@ -227,6 +227,30 @@ public class MenuTests : MenuTest
 		Assert.Equal("BATTERY", Text("EngineName"));
 	}
 
+	// Keys alone: the name box keeps the selection until it closes, then the menu's first button has it; the
+	// garage hides the menu, and its Save, reached with the keys, closes it and shows the menu again.
+	[Fact]
+	public void KeysStayInTheNameBoxThenStartOnTheMenuAndLeaveTheGarage()
+	{
+		Load("InitializationScene");
+		Load(GameConstants.mainMenuSceneName);
+		Tap(KeyCode.DownArrow);
+		Assert.Equal("TextboxOkButton", UICamera.selectedObject.name);
+		Tap(KeyCode.Return);
+		Assert.False(TextboxManager.instance.textboxCamera.enabled);
+		Assert.Equal("GarageButton", UICamera.selectedObject.name);
+		Settle();
+		Tap(KeyCode.Return);
+		Assert.False(PopupManager.instance.popupCamera.enabled);
+		Tap(KeyCode.Return);
+		Assert.Null(GameObject.Find("KPSButton"));
+		Tap(KeyCode.DownArrow);
+		Tap(KeyCode.RightArrow);
+		Assert.Equal("SaveButton", UICamera.selectedObject.name);
+		Tap(KeyCode.Return);
+		Assert.NotNull(GameObject.Find("KPSButton"));
+	}
+
 	[Fact]
 	public void CancellingTheTextBoxClosesItWithoutAnAnswer()
 	{

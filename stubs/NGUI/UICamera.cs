@@ -95,6 +95,7 @@ public class UICamera : MonoBehaviour
 	}
 
 	// The nearest active UIKeyNavigation object within 45 degrees of the direction, by position in this camera's view.
+	// An object is passed over while the UICamera of its hierarchy is disabled (as an overlay disables the others').
 	GameObject Nearest(Vector2 dir)
 	{
 		Vector2 from = cachedCamera.WorldToScreenPoint(mSelected.transform.position);
@@ -102,6 +103,8 @@ public class UICamera : MonoBehaviour
 		float min = float.MaxValue;
 		foreach (UIKeyNavigation nav in (UIKeyNavigation[])FindObjectsOfType(typeof(UIKeyNavigation)))
 		{
+			UICamera owner = nav.transform.root.GetComponentInChildren<UICamera>();
+			if (owner == null || !owner.enabled) continue;
 			Vector2 d = (Vector2)cachedCamera.WorldToScreenPoint(nav.transform.position) - from;
 			if (Vector3.Dot(d, dir) <= Mathf.Abs(d.x * dir.y - d.y * dir.x) || d.magnitude >= min) continue;
 			min = d.magnitude;

@@ -72,6 +72,8 @@ namespace UnityEngine
 
 		public static bool GetButton(string buttonName) { return buttons.held.Contains(buttonName); }
 
+		public static bool GetButtonDown(string buttonName) { return buttons.down.Contains(buttonName); }
+
 		public static float GetAxis(string axisName)
 		{
 			float v;
