@@ -313,7 +313,7 @@ static class Parts
 		GameObject go = Make.Go("Launcher");
 		BotSlotPiece p = Piece(go, 1500, true, 150f, BotSlotPiece.PiecePositioning.top);
 		p.totalProjectiles = 4;
-		// Each collider of a bot inside the radius takes the damage (core box and wheels alike).
+		// Each bot body inside the radius takes the damage once, however many colliders it has.
 		p.explosionDamage = 10;
 		p.explosionRadius = 6f;
 		p.missileDistance = 25f;
@@ -376,7 +376,8 @@ static class Parts
 		body.useGravity = false;
 		// The missile flies at scale 0.1 (SetParent), so the box is ten times its size.
 		Box(go, Vector3.zero, new Vector3(10f, 10f, 20f), false);
-		// Launched (OnActivate), it swells from that scale and back (tweenBack), at every launch, and spins about its length.
+		// Launched (OnActivate), it swells from that scale and back (tweenBack), at every launch, and spins about its length
+		// (one impulse of torque).
 		TweenScale swell = go.AddComponent<TweenScale>();
 		swell.from = new Vector3(0.1f, 0.1f, 0.1f);
 		swell.to = new Vector3(0.15f, 0.15f, 0.15f);
@@ -385,7 +386,8 @@ static class Parts
 		BotApplyTorque spin = go.AddComponent<BotApplyTorque>();
 		spin.body = body;
 		spin.axis = Vector3.forward;
-		spin.torque = 50f;
+		spin.torque = 1f;
+		spin.forceMode = ForceMode.Impulse;
 		BotExplosionDamage boom = go.AddComponent<BotExplosionDamage>();
 		boom.eventReceiver = go;
 		boom.explosionSound = new AudioClip[] { Make.Clip("explosion", 1f) };

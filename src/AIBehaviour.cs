@@ -419,10 +419,10 @@ public class AIBehaviour : MonoBehaviour {
 
         CancelInvoke("ReturnToCachedState");
 
-        Vector3 destinyPositionLocal = ControlledCore.cached_transform.InverseTransformDirection(destinyPosition);
+        Vector3 destinyPositionLocal = ControlledCore.cached_transform.InverseTransformPoint(destinyPosition);
 
         // check obstacles and maintain minimum distance between
-        Ray ray = new Ray(ControlledCore.cached_transform.position, Mathf.Sign(maneuverPosition.z) * ControlledCore.cached_transform.forward);
+        Ray ray = new Ray(ControlledCore.cached_transform.position, Mathf.Sign(ControlledCore.cached_transform.InverseTransformPoint(maneuverPosition).z) * ControlledCore.cached_transform.forward);
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, 3f, layerMaskEnvironment))
         {

@@ -439,7 +439,7 @@ public class BattleSceneManager : MonoBehaviour{
 			// slowly.
 			Time.timeScale = Mathf.Lerp(Time.timeScale,1,Time.deltaTime/2);
 		}
-		if(Input.GetKeyDown(KeyCode.Escape) || Input.GetButtonDown("joystick 1 button 10")){
+		if(Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown("joystick 1 button 10")){
 			PauseGame();
 		}
 	}

@@ -213,8 +213,7 @@ public class BattlebotUtils
 			}
 		}
 
-		// SetPassiveSlotPiece would send a component by RPC, which the network cannot carry.
-		if (information.PassivePieces != null && !network)
+		if (information.PassivePieces != null)
 		{
 			for (int i = 0; i < information.PassivePieces.Length; i++)
 			{

@@ -11,7 +11,7 @@ public class BotApplyTorque : MonoBehaviour
     private void OnActivate()
     {
         print("Torque");
-        body.AddRelativeTorque(axis * torque);
+        body.AddRelativeTorque(axis * torque, forceMode);
     }
 
     private void Update()

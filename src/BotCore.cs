@@ -404,9 +404,24 @@ public class BotCore : BotComponent
 
             if (isMultiplayer)
             {
-                networkView.RPC("SetPassiveSlotPiece", RPCMode.Others, index, piece);
+                if (networkView.isMine)
+                {
+                    networkView.RPC("SetPassiveSlotPieceByName", RPCMode.Others, index, piece.name);
+                }
             }
         }
+    }
+
+    [RPC]
+    public void SetPassiveSlotPieceByName(int index, string pieceName)
+    {
+        GameObject pieceObject = Resources.Load(GameConstants.PATH_PASSIVE_PIECES + pieceName) as GameObject;
+        if (pieceObject == null)
+            return;
+        BotSlotPiece slotPiece = pieceObject.GetComponent<BotSlotPiece>();
+        if (slotPiece == null)
+            return;
+        SetPassiveSlotPiece(index, slotPiece);
     }
     /// <summary>
     /// this method set the center of mass of the robot, optimize the battlebot balance.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class BotExplosionDamage : MonoBehaviour
@@ -20,11 +21,14 @@ public class BotExplosionDamage : MonoBehaviour
     public void Explode(Vector3 point)
     {
         Collider[] cols = Physics.OverlapSphere(point, explosionRadius);
+        // A body with several colliders is hit once.
+        List<Rigidbody> bodies = new List<Rigidbody>();
         for (int i = 0; i < cols.Length; i++)
         {
             Rigidbody body = cols[i].attachedRigidbody;
-            if (body != null)
+            if (body != null && !bodies.Contains(body))
             {
+                bodies.Add(body);
                 body.AddExplosionForce(explosionForce, point, explosionRadius);
                 BotComponent c = body.GetComponent<BotComponent>();
                 if (c != null)

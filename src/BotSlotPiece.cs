@@ -292,10 +292,13 @@ public class BotSlotPiece : BotComponent
 
 		//desparenta juntas da pecas
 		Joint[] joints = GetComponentsInChildren<Joint>();
+		// Kept, so OnDestroy destroys the unparented joint objects too.
+		m_objects = new GameObject[joints.Length];
 		
 		for (int i=0; i<joints.Length; i++)
 		{
 			joints[i].transform.parent = null;
+			m_objects[i] = joints[i].gameObject;
 			// Break limits of zero let the physics engine break these joints at once.
 			joints[i].breakForce = 0;
 			joints[i].breakTorque = 0;

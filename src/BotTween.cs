@@ -41,8 +41,7 @@ public class BotTween : MonoBehaviour
             tween.eventReceiver = null;
             tween.callWhenFinished = string.Empty;
 
-            // Plays forward here, not reversed.
-            tween.PlayForward();        	
+            tween.PlayReverse();
         }
     }	
 }

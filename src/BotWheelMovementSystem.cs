@@ -9,7 +9,7 @@ using UnityEngine;
 public class BotWheelMovementSystem : BotMovementSystem
 {
 
-    private float suspensionRange;
+    private float suspensionRange = 0.1f;
 
     public Transform[] frontWheels;
     public Transform[] rearWheels;
@@ -221,10 +221,10 @@ public class BotWheelMovementSystem : BotMovementSystem
 
     private void CalculateState()
     {
-        // canMove is reset every step. Only a grounded drive wheel or a track ray hit sets it
-        // again.
+        // canMove and canSteer are reset every step. Only a grounded drive wheel, a grounded
+        // steer wheel or a track ray hit sets them again.
         canMove = false;
-        canSteer = true;
+        canSteer = false;
         foreach (Wheel i in wheels)
         {
             if (i.collider.isGrounded)
@@ -476,6 +476,7 @@ public class BotWheelMovementSystem : BotMovementSystem
                 {
                     i.wheelVelo *= 0.9f * (1f-throttle);
                 }
+                i.groundSpeed = i.wheelGraphic.InverseTransformDirection(i.wheelVelo);
             }
 
             if (i.steerWheel)

@@ -412,9 +412,9 @@ public class Garage : MonoBehaviour
 			inventory_cores.Add(((GameObject)Resources.Load(GameConstants.PATH_CORE + BattlebotUtils.CurrentBotInventory.Core[i])).GetComponent<BotCore>());
 			for (int j = 0; j < store_cores.Count; j++)
 			{
-				if (store_cores[j].id == inventory_cores[i].id)
+				if (store_cores[j].id == inventory_cores[inventory_cores.Count - 1].id)
 				{
-					store_cores[j] = inventory_cores[i];
+					store_cores[j] = inventory_cores[inventory_cores.Count - 1];
 				}
 			}
 		}
@@ -430,9 +430,9 @@ public class Garage : MonoBehaviour
 			inventory_movement_systems.Add(((GameObject)Resources.Load(GameConstants.PATH_MOVEMENT_SYSTEM + BattlebotUtils.CurrentBotInventory.MovementSystem[i])).GetComponent<BotMovementSystem>());
 			for (int j = 0; j < store_movement_systems.Count; j++)
 			{
-				if (store_movement_systems[j].id == inventory_movement_systems[i].id)
+				if (store_movement_systems[j].id == inventory_movement_systems[inventory_movement_systems.Count - 1].id)
 				{
-					store_movement_systems[j] = inventory_movement_systems[i];
+					store_movement_systems[j] = inventory_movement_systems[inventory_movement_systems.Count - 1];
 				}
 			}
 		}
@@ -804,7 +804,7 @@ public class Garage : MonoBehaviour
 		}
 		BattlebotUtils.BotInformation botInformation = new BattlebotUtils.BotInformation();
 		botInformation.Core = selected_core.name.Replace("(Clone)", string.Empty);
-		botInformation.MovementSystem = selected_movement_system.name.Replace("(Clone)", string.Empty);
+		botInformation.MovementSystem = selected_movement_system != null ? selected_movement_system.name.Replace("(Clone)", string.Empty) : null;
 		botInformation.ActivePieces = new string[selected_active_pieces.Length];
 		for (int i = 0; i < selected_active_pieces.Length; i++)
 		{
@@ -1566,7 +1566,7 @@ public class Garage : MonoBehaviour
 		weight = selected_core.weightTotal;
 		hp = selected_core.health;
 
-		float weightRatio = weight / selected_movement_system.weightCapacity;
+		float weightRatio = selected_movement_system != null ? weight / selected_movement_system.weightCapacity : 0;
 		if (selected_movement_system != null)
 		{
 			// The core's speed factor scales the drive's top speed. Over capacity, the result is
@@ -2400,6 +2400,7 @@ public class Garage : MonoBehaviour
 						inventory_batteries.RemoveAt(i);
 						BattlebotUtils.RemoveFromBotInventory(piece.name, selection);
 						GameKeys.SetPlayerCredits(Mathf.FloorToInt(piece.price / 2), false);
+						break;
 					}
 				}
 				// If the sold engine was fitted, another one is selected. The first in the list is
@@ -2409,7 +2410,7 @@ public class Garage : MonoBehaviour
 					bool keep = false;
 					for (int i = 0; i < inventory_batteries.Count; i++)
 					{
-						if (inventory_batteries[i].name.Equals(selected_battery))
+						if (inventory_batteries[i].name.Equals(selected_battery.name))
 						{
 							current_inventory_selection = i;
 							SelectPart();
@@ -2440,8 +2441,9 @@ public class Garage : MonoBehaviour
 					{
 						inventory_generators.RemoveAt(i);
 						BattlebotUtils.RemoveFromBotInventory(piece.name, selection);
-						// Generator credits are paid inside the loop, once for each removed copy.
+						// One copy is sold, as with weapons and batteries.
 						GameKeys.SetPlayerCredits(Mathf.FloorToInt(piece.price / 2), false);
+						break;
 					}
 				}
 				if (selected_generator.name.Equals(piece.name))
@@ -2449,7 +2451,7 @@ public class Garage : MonoBehaviour
 					bool keep = false;
 					for (int i = 0; i < inventory_generators.Count; i++)
 					{
-						if (inventory_generators[i].name.Equals(selected_generator))
+						if (inventory_generators[i].name.Equals(selected_generator.name))
 						{
 							current_inventory_selection = i;
 							SelectPart();
@@ -3442,10 +3444,11 @@ public class Garage : MonoBehaviour
 				inventory_generators.Add(currentShopSelection.GetComponent<BotEnergyGenerator>());
 				break;
 			case BattlebotUtils.BotPartType.battery:
-				// The battery index is the old battery count, so later generator indices would
-				// need rebuilding. RefreshEngineInventory rebuilds them.
+				// The battery index is the old battery count, so later generator indices need
+				// rebuilding. RefreshEngineInventory rebuilds them, with the battery in its own list.
 				AddEngineToList(inventory_batteries.Count, currentShopSelection.id, currentShopSelection.iconID, currentShopSelection.level, currentShopSelection.name);
 				inventory_batteries.Add(currentShopSelection.GetComponent<BotBattery>());
+				RefreshEngineInventory();
 				break;
 			default:
 				break;

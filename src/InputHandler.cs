@@ -96,12 +96,12 @@ public class InputHandler : MonoBehaviour
 				ControlledCore.movementSystem.Steer = steer;
 			}
 			
-			if(Input.GetKeyDown(KeyCode.Keypad5) || Input.GetKeyDown(KeyCode.K) || (!joystickWeapon0 && padController.getAnalog(ControllerAnalogs.RIGHTTRIGGER) > 0.01f) || padController.getAnalog(ControllerAnalogs.LEFTTRIGGER) > 0.01f)
+			if(Input.GetKeyDown(KeyCode.Keypad5) || Input.GetKeyDown(KeyCode.K) || (!joystickWeapon0 && (padController.getAnalog(ControllerAnalogs.RIGHTTRIGGER) > 0.01f || padController.getAnalog(ControllerAnalogs.LEFTTRIGGER) > 0.01f)))
 			{
 				joystickWeapon0 = true;
 				KeyboardActivatePiece(0);
 			}
-			if(Input.GetKeyUp(KeyCode.Keypad5) || Input.GetKeyUp(KeyCode.K) || (joystickWeapon0 && padController.getAnalog(ControllerAnalogs.RIGHTTRIGGER) <= 0.01f) || padController.getAnalog(ControllerAnalogs.RIGHTTRIGGER) <= 0.01f)
+			if(Input.GetKeyUp(KeyCode.Keypad5) || Input.GetKeyUp(KeyCode.K) || (joystickWeapon0 && padController.getAnalog(ControllerAnalogs.RIGHTTRIGGER) <= 0.01f && padController.getAnalog(ControllerAnalogs.LEFTTRIGGER) <= 0.01f))
 			{
 				joystickWeapon0 = false;
 				KeyboardDeactivatePiece(0);

@@ -41,7 +41,8 @@ public class LanguageManager : OverlayManager {
 		else
 		{
 			Show();
-			// Runs after Show, which has reset current_language to the default.
+			// Runs after Show, which has set current_language to the saved language (on a first
+			// launch, the default it has just saved).
 			Localization.language = Localization.knownLanguages[current_language];
 		}
 
@@ -57,7 +58,7 @@ public class LanguageManager : OverlayManager {
 		{
 			GameKeys.SetSelectedLanguage(GameConstants.DefaultLanguage);
 		}
-		current_language = GameConstants.DefaultLanguage;
+		current_language = GameKeys.GetSelectedLanguage();
 		panel.SetActive(true);
 		DisableSavedCameras();
 		popupCamera.enabled = true;
@@ -108,7 +109,7 @@ public class LanguageManager : OverlayManager {
 	void Confirm()
 	{
 		Dismiss();
-		// Show already saved the default, so confirming the default counts as unchanged.
+		// Show started from the saved language, so confirming that language counts as unchanged.
 		if(GameKeys.GetSelectedLanguage() != current_language)
 		{
 			GameKeys.SetSelectedLanguage(current_language);

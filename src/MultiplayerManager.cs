@@ -180,6 +180,8 @@ public class MultiplayerManager:MonoBehaviour
 		}
 		playerBots = new List<KeyValuePair<NetworkPlayer, BotCore>>();
 		playersReady = new List<KeyValuePair<NetworkPlayer, bool>>();
+		players = new List<NetworkPlayer>();
+		ready = false;
 		Network.Disconnect();
 	}
 

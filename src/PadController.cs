@@ -49,7 +49,7 @@ public class PadController : MonoBehaviour
 
 	private static bool Button(int index)
 	{
-		return Input.GetButton("joystick 1 button " + index);
+		return Input.GetKey("joystick 1 button " + index);
 	}
 
 	public float getAnalog(ControllerAnalogs analog)

@@ -16,7 +16,7 @@ public class TouchToLoad : MonoBehaviour {
 		enableLoad = true;
 	}
 	void OnGUI () {
-		if(InputManager.TouchBegan() || Input.anyKeyDown || Input.GetButton("joystick 1 button 7") || Input.GetButton("joystick 1 button 0"))
+		if(InputManager.TouchBegan() || Input.anyKeyDown || Input.GetKey("joystick 1 button 7") || Input.GetKey("joystick 1 button 0"))
 			Continue();
 	}
 

@@ -84,7 +84,7 @@ public class UINavigationHelper : MonoBehaviour {
 								{
 									currentCamera = cameras[i];
 									UICamera.current = currentCamera;
-									Debug.Log(currentCamera.transform.parent.name);
+									Debug.Log(currentCamera.transform.parent != null ? currentCamera.transform.parent.name : currentCamera.name);
 									break;
 								}
 							}

@@ -227,4 +227,28 @@ public class BattleTests : MenuTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.NotSame(bsm, BattleSceneManager.instance);
 	}
+
+	// The challenger faces the world's -z with a wall 2 behind it: a maneuver to a point behind it checks
+	// that side, finds the wall and goes to the mirrored point in front instead.
+	[Fact]
+	public void AManeuverBehindTheBotTurnsAwayFromAWallBehindIt()
+	{
+		Fight.Start("QuickMatch");
+		BotCore foe = Fight.Foe;
+		AIBehaviour ai = Find<AIBehaviour>();
+		ai.enabled = false;
+		ai.state = AIBehaviour.BotState.chasing;
+		foe.transform.position = new Vector3(0f, foe.transform.position.y, 20f);
+		foe.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		Player.Build(() =>
+		{
+			GameObject wall = new GameObject("Wall");
+			wall.layer = LayerMask.NameToLayer("Environment");
+			wall.transform.position = foe.transform.position + new Vector3(0f, 0f, 2f);
+			wall.AddComponent<BoxCollider>().size = new Vector3(20f, 10f, 0.5f);
+		});
+
+		ai.Maneuver(foe.transform.position - foe.transform.forward * 5f);
+		Assert.Equal(15f, ai.destinyPosition.z, 3);
+	}
 }

@@ -70,6 +70,20 @@ public class BotPartsTests : GameTest
 		Assert.Equal(250 - 40, Fight.Health(foe));
 	}
 
+	// The pad's left trigger held, the right one not: the hammer stays active until it is let go.
+	[Fact]
+	public void AHeldLeftTriggerHoldsTheFirstWeaponUntilLetGo()
+	{
+		StartWith("Hammer");
+		BotSlotPiece hammer = Fight.Me.pieces[0];
+		Player.SetAxis("joystick 1 axis 7", 1f);
+		Player.Run(0.5f);
+		Assert.True(hammer.isActive);
+		Player.SetAxis("joystick 1 axis 7", 0f);
+		Player.Run(0.5f);
+		Assert.False(hammer.isActive);
+	}
+
 	[Fact]
 	public void SawRepeatsItsDamageOnlyEveryInterval()
 	{
@@ -97,6 +111,9 @@ public class BotPartsTests : GameTest
 		Assert.Equal(110, Fight.Health(foeHammer));
 		Assert.Equal(300, Fight.Health(foe));
 		Assert.Equal(300, Fight.Health(me));
+		// Behind the challenger, within reach of its core's box and of its rear wheels: one body, hit once.
+		boom.Explode(foe.transform.TransformPoint(new Vector3(0f, 0f, -6f)));
+		Assert.Equal(290, Fight.Health(foe));
 
 		// The volley fired by the player lands on the challenger 25 ahead and spares the player's bot. Its
 		// missiles swell from their flight scale and spin, at every volley; the hatch over them opens and is thrown off.
@@ -112,7 +129,7 @@ public class BotPartsTests : GameTest
 		Assert.Null(hatch.transform.parent);
 		Assert.Null(hatch.GetComponent<HingeJoint>());
 		Assert.Equal(new Vector3(0f, 0f, -1f), hatch.body.centerOfMass);
-		Assert.True(Fight.Health(foe) < 300);
+		Assert.True(Fight.Health(foe) < 290);
 		Assert.True(Fight.Health(foeHammer) < 110);
 		Assert.Equal(300, Fight.Health(me));
 		Assert.Equal(120, Fight.Health(me.pieces[1]));

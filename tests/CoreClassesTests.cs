@@ -73,6 +73,9 @@ public class CoreClassesTests : GameTest
 		Assert.Equal("CoreHeavy", core.name);
 		Assert.Equal("Wheels", core.movementSystem.name);
 		Assert.Same(core.transform, core.movementSystem.transform.parent);
+		WheelCollider[] wheels = core.GetComponentsInChildren<WheelCollider>();
+		Assert.Equal(4, wheels.Length);
+		Assert.All(wheels, w => Assert.True(w.suspensionDistance > 0f, "a wheel without suspension travel"));
 		for (int i = 0; i < core.pieces.Count; i++)
 		{
 			if (i != 2) Assert.True(core.pieces[i] == null, "slot " + i);

@@ -124,6 +124,8 @@ public class EngineJobsTests : GameTest
 	public void AudioPlayersAreReusedRoundRobinUpToMaxSourcesSkippingPersistentOnes()
 	{
 		AudioManager audio = Audio(3);
+		// Nothing has played yet: there is nothing to stop.
+		audio.StopAllSounds();
 		GameObject asker = audio.gameObject;
 		AudioClip a = Make.Clip("a", 5f), b = Make.Clip("b", 5f), c = Make.Clip("c", 5f), d = Make.Clip("d", 5f), e = Make.Clip("e", 5f);
 

@@ -63,6 +63,24 @@ public class GarageTests : MenuTest
 		Assert.Equal("COREBASIC", Text("PieceName"));
 		Click("PreviousPieceButton");
 		Assert.Equal("COREHEAVY", Text("PieceName"));
+
+		// The owned batteries (one) wrap around too, both ways.
+		Click("BatteryButton");
+		Click("NextPieceButton");
+		Assert.Equal("100", Text("EngineStatValue0"));
+		Click("PreviousPieceButton");
+		Assert.Equal("100", Text("EngineStatValue0"));
+	}
+
+	// The wheels taken off: the stats show a bot that can't move.
+	[Fact]
+	public void RemovingTheMovementSystemShowsTheBotWithoutIt()
+	{
+		OpenGarage();
+		Click("MovementButton");
+		Click("RemoveButton");
+		Assert.Null(Garage.selected_movement_system);
+		Assert.Equal(new[] { "0", "530" }, new[] { Text("SpeedValue"), Text("WeightValue") });
 	}
 
 	[Fact]
@@ -122,7 +140,9 @@ public class GarageTests : MenuTest
 	[Fact]
 	public void TheShopsEnginesTabSellsItsFirstBatteryAsABattery()
 	{
+		BattlebotUtils.AddToBotInventory("Generator2", Part.generator);
 		OpenGarage();
+		Click("EngineButton");
 		Click("ShopButton");
 		Click("ShopEnginesTab");
 		Assert.Equal("100", Text("EngineStatValue0"));
@@ -130,7 +150,10 @@ public class GarageTests : MenuTest
 		Settle();
 		Click("PopupButton01");
 		Assert.Equal(new[] { "Battery1", "Battery1" }, Inventory.Battery);
-		Assert.Equal(new[] { "Generator1" }, Inventory.Generator);
+		Assert.Equal(new[] { "Generator1", "Generator2" }, Inventory.Generator);
+		// The owned engines' list, renumbered after the two batteries: its entry picks the second generator.
+		Click("EngineItem3");
+		Assert.Equal("Generator2", Garage.selected_generator.name);
 	}
 
 	[Fact]
@@ -235,13 +258,22 @@ public class GarageTests : MenuTest
 	public void SellingABatteryPaysHalfItsPriceButTheLastOneIsKept()
 	{
 		BattlebotUtils.AddToBotInventory("Battery2", Part.battery);
+		BattlebotUtils.AddToBotInventory("Battery1", Part.battery);
 		OpenGarage();
+		// One of the two fitted Battery1: the other stays fitted.
 		Click("BatteryButton");
-		Click("BatteryItem1");
 		Click("SellEngineButton");
 		Settle();
 		Click("PopupButton01");
-		Assert.Equal(5450, Credits);
+		Assert.Equal(5150, Credits);
+		Assert.Equal(new[] { "Battery2", "Battery1" }, Inventory.Battery);
+		Assert.Equal("Battery1", Garage.selected_battery.name);
+
+		Click("BatteryItem0");
+		Click("SellEngineButton");
+		Settle();
+		Click("PopupButton01");
+		Assert.Equal(5600, Credits);
 		Assert.Equal(new[] { "Battery1" }, Inventory.Battery);
 		Assert.Equal("Battery1", Garage.selected_battery.name);
 
@@ -250,7 +282,7 @@ public class GarageTests : MenuTest
 		Click("PopupButton01");
 		Settle();
 		Assert.Equal(Localization.Get("unable_to_sell_all_batteries"), Popup);
-		Assert.Equal(5450, Credits);
+		Assert.Equal(5600, Credits);
 		Assert.Equal(new[] { "Battery1" }, Inventory.Battery);
 	}
 

@@ -64,6 +64,13 @@ public class MenuTests : MenuTest
 			Assert.Equal("Spanish", Localization.language);
 			// A label of a scene loaded later carries the saved language's font.
 			Assert.Equal("SpanishFont", GameObject.Find("TitleLabel").GetComponent<UILabel>().bitmapFont.replacement.name);
+
+			// Shown again and confirmed unchanged: the saved language stays.
+			LanguageManager.instance.Show();
+			Player.Frame();
+			Click("ConfirmLanguageButton");
+			Assert.Equal(1, GameKeys.GetSelectedLanguage());
+			Assert.Equal("Spanish", Localization.language);
 		}
 		finally
 		{

@@ -213,6 +213,39 @@ public class MultiplayerTests : GameTest, IDisposable
 		Assert.Equal(GameConstants.battleSceneName, Application.loadedLevelName);
 	}
 
+	void Rejoin()
+	{
+		joiner.Close();
+		Assert.True(Until(() => Network.connections.Length == 0));
+		joiner = new TcpClient();
+		joiner.Connect(IPAddress.Loopback, Port);
+		Assert.True(Until(() => Network.connections.Length == 1));
+		Player.Run(0.6f);
+	}
+
+	// A second joiner (player 2) in the room when the host, ready, leaves; hosting again, the new room
+	// waits for the host's ready again, and its joiner is player 1.
+	[Fact]
+	public void AHostThatLeavesAndHostsAgainStartsANewRoom()
+	{
+		Host();
+		Rejoin();
+		Click("ReadyButton");
+		Click("LeaveGameButton");
+		Player.Run(0.2f);
+		Click("CreateGameButton");
+		Rejoin();
+		mp.SendMessage("SetPlayerReady", FromJoiner);
+		Assert.DoesNotContain("StartGame", Sent());
+
+		Click("ReadyButton");
+		string sent = Sent();
+		// The RPC's name, its argument count (4 bytes), the int's tag, then the index's low byte.
+		int at = sent.IndexOf("SetPlayerIndex");
+		Assert.True(at >= 0);
+		Assert.Equal(1, sent[at + "SetPlayerIndex".Length + 5]);
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]

@@ -91,6 +91,16 @@ public class OutsideLibsTests : GameTest
 		Assert.True(at(from), "back: " + arm.localEulerAngles);
 		Player.Run(1f);
 		Assert.True(at(from), "stays: " + arm.localEulerAngles);
+
+		// Set to go back when the piece lets go instead: the pose is held, then played back.
+		botTween.tweenBack = false;
+		botTween.tweenBackOnDeactivate = true;
+		core.ActivatePiece(0);
+		core.DeactivatePiece(0);
+		Player.Run(0.9f);
+		Assert.True(at(to), "held: " + arm.localEulerAngles);
+		Player.Run(0.2f + tween.duration);
+		Assert.True(at(from), "played back: " + arm.localEulerAngles);
 	}
 
 	[Fact]

@@ -70,9 +70,10 @@ namespace UnityEngine
 
 		public static bool GetKeyUp(KeyCode key) { return keys.up.Contains(key); }
 
-		public static bool GetButton(string buttonName) { return buttons.held.Contains(buttonName); }
+		// By key name: the game reads the pad's buttons as "joystick 1 button N".
+		public static bool GetKey(string name) { return buttons.held.Contains(name); }
 
-		public static bool GetButtonDown(string buttonName) { return buttons.down.Contains(buttonName); }
+		public static bool GetKeyDown(string name) { return buttons.down.Contains(name); }
 
 		public static float GetAxis(string axisName)
 		{
