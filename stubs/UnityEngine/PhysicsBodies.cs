@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1 }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -33,15 +33,14 @@ namespace UnityEngine
 			if (!isKinematic) a += force / (mass > 0f ? mass : 1f);
 		}
 
-		// Plain: the inertia is taken as the mass about every axis. Force and Acceleration act over the
-		// next fixed step, Impulse and VelocityChange change the spin at once.
+		// Plain: the inertia is taken as the mass about every axis. Force acts over the next fixed step,
+		// Impulse changes the spin at once.
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
-			Vector3 t = transform.TransformDirection(torque);
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse) t /= mass > 0f ? mass : 1f;
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) alpha += t;
-			else angularVelocity += t;
+			Vector3 t = transform.TransformDirection(torque) / (mass > 0f ? mass : 1f);
+			if (mode == ForceMode.Impulse) angularVelocity += t;
+			else alpha += t;
 		}
 
 		// Force falls off linearly to zero at the radius, measured to the nearest point of the body's boxes.
