@@ -7,8 +7,7 @@ public class AdunionEntry : MonoBehaviour
 		GUILayout.Label("Promotion", GUILayout.Height(30f));
 		if (GUILayout.Button("Show 'promotion'", GUILayout.Height(80f), GUILayout.Width(Screen.width)))
 		{
-			// 3 is PROM_POS_CENTER_LEFT.
-			Adunion4Unity.Instance.showPromotion(3);
+			Adunion4Unity.Instance.showPromotion(Adunion4Unity.PROM_POS_CENTER_LEFT);
 		}
 		if (GUILayout.Button("Close 'promotion'", GUILayout.Height(80f), GUILayout.Width(Screen.width)))
 		{

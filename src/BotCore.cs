@@ -46,7 +46,7 @@ public class BotCore : BotComponent
 
     public float weightTotal = 0f;
 
-    public bool[] availableSlots = new bool[5];
+    public bool[] availableSlots = new bool[GameConstants.BotSlotCount];
 
     private float energyCurrent;
 

@@ -11,9 +11,9 @@ public class BotInformationPrefab : MonoBehaviour
 
     public string MovementSystem;
 
-    public string[] ActivePieces = new string[5];
+    public string[] ActivePieces = new string[GameConstants.BotSlotCount];
 
-    public string[] PassivePieces = new string[5];
+    public string[] PassivePieces = new string[GameConstants.BotSlotCount];
 
     public string Battery;
 

@@ -34,7 +34,7 @@ public class DuelManager : MonoBehaviour {
 		SelectRumbleBot(1);
 		ChartboostSDK.Chartboost.showInterstitial(ChartboostSDK.CBLocation.locationFromName("duels_lobby"));
 		AdManager.ShowBanner();
-		Adunion4Unity.Instance.showPromotion(2);
+		Adunion4Unity.Instance.showPromotion(Adunion4Unity.PROM_POS_TOP_RIGHT);
 	}
 
 	public void SelectRumbleBot(int player)

@@ -146,9 +146,9 @@ public class Garage : MonoBehaviour
 	/// Five active slots. The index is the slot number used by slotIcons, slotSymbols and the
 	/// core's activePieceSlots.
 	/// </summary>
-	public BotSlotPiece[] selected_active_pieces = new BotSlotPiece[5];
+	public BotSlotPiece[] selected_active_pieces = new BotSlotPiece[GameConstants.BotSlotCount];
 
-	public BotSlotPiece[] selected_passive_pieces = new BotSlotPiece[5];
+	public BotSlotPiece[] selected_passive_pieces = new BotSlotPiece[GameConstants.BotSlotCount];
 
 	public UIWidget[] slotSymbols;
 
@@ -334,7 +334,7 @@ public class Garage : MonoBehaviour
 
 	private Vector3 disposePosition = new Vector3(0, -5000, 0);
 
-	private float[] m_slotAngles = new float[5];
+	private float[] m_slotAngles = new float[GameConstants.BotSlotCount];
 
 	public UIScrollView weaponsListPanel;
 
@@ -542,7 +542,7 @@ public class Garage : MonoBehaviour
 		// LoadBattlebot must run before the other steps here, because they read selected_core and
 		// the cached build it produces.
 		LoadBattlebot();
-		SetSelectionType(0);
+		SetSelectionType((int)BattlebotUtils.BotPartType.core);
 		TurnDisplay(false);
 		CheckCoreVictories();
 		// Level 1 batteries and generators are marked unlocked on every start, so the starting
@@ -833,7 +833,7 @@ public class Garage : MonoBehaviour
 	{
 		TurnDisplay(true);
 
-		SetSelectionType(0);
+		SetSelectionType((int)BattlebotUtils.BotPartType.core);
 
 		m_open = true;
 
@@ -1994,7 +1994,7 @@ public class Garage : MonoBehaviour
 			if (current_panel == (int)UIPanelType.engines)
 			{
 				BackgroundManager.instance.SelectBackground(1);
-				SetPanel(0);
+				SetPanel((int)UIPanelType.garage);
 				ShowCategoryButtons(true);
 			}
 			return;
@@ -2033,7 +2033,7 @@ public class Garage : MonoBehaviour
 				// this method only changes indices.
 				if (initialized_battlebot)
 				{
-					SetPanel(0);
+					SetPanel((int)UIPanelType.garage);
 					current_inventory_selection_length = store_cores.Count;
 					ShowCategoryButtons(true);
 					BackgroundManager.instance.SelectBackground(1);
@@ -2060,7 +2060,7 @@ public class Garage : MonoBehaviour
 				if (initialized_battlebot)
 				{
 					BackgroundManager.instance.SelectBackground(1);
-					SetPanel(0);
+					SetPanel((int)UIPanelType.garage);
 					ShowCategoryButtons(true);
 					TurnDisplay(true);
 				}
@@ -2072,7 +2072,7 @@ public class Garage : MonoBehaviour
 				if (initialized_battlebot)
 				{
 					BackgroundManager.instance.SelectBackground(4);
-					SetPanel(1);
+					SetPanel((int)UIPanelType.weapons);
 					ShowWeaponList();
 					TurnDisplay(false);
 					TurnTopViewDisplay(true);
@@ -2095,7 +2095,7 @@ public class Garage : MonoBehaviour
 				if (initialized_battlebot)
 				{
 					BackgroundManager.instance.SelectBackground(1);
-					SetPanel(2);
+					SetPanel((int)UIPanelType.engines);
 					ShowEngineList();
 				}
 				current_inventory_selection_length = inventory_batteries.Count;
@@ -2109,7 +2109,7 @@ public class Garage : MonoBehaviour
 				if (initialized_battlebot)
 				{
 					BackgroundManager.instance.SelectBackground(1);
-					SetPanel(2);
+					SetPanel((int)UIPanelType.engines);
 					ShowEngineList();
 				}
 				current_inventory_selection_length = inventory_generators.Count;
