@@ -612,7 +612,7 @@ public class BattleSceneManager : MonoBehaviour{
 			pauseTweenGroup.ResetGroup();
 			pauseTweenGroup.PlayGroup(true);
 			Time.timeScale = 0;
-			UIKeyNavigation selected = pauseTweenGroup.gameObject.GetComponentInChildren<UIKeyNavigation>() as UIKeyNavigation;
+			UIKeyNavigation selected = pauseTweenGroup.gameObject.GetComponentInChildren<UIKeyNavigation>();
 			if(selected != null)
 				UICamera.selectedObject = selected.gameObject;
 		}

@@ -105,7 +105,7 @@ public class BotComponent : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if ((bool)core)
+		if (core)
 		{
 			core.SetEnergy(energyConsumptionPassive * Time.deltaTime);
 		}
@@ -128,7 +128,7 @@ public class BotComponent : MonoBehaviour
 	public virtual void SetHealth(int healthValue, bool ignoreArmor, bool affectCore)
 	{
 		healthCurrent += healthValue;
-		if (affectCore && (bool)core)
+		if (affectCore && core)
 		{
 			// The core is told with affectCore false.
 			core.SetHealth(healthValue, ignoreArmor, false);
@@ -145,7 +145,7 @@ public class BotComponent : MonoBehaviour
 		{
 			healthCurrent = health;
 		}
-		if ((bool)healthBar)
+		if (healthBar)
 		{
 			healthBar.value = GetPercentualHealth();
 		}
@@ -161,7 +161,7 @@ public class BotComponent : MonoBehaviour
 	/// </summary>
 	protected bool ActivationEnergy()
 	{
-		if ((bool)core)
+		if (core)
 		{
 			return core.SetEnergy(energyConsumptionActivation);
 		}
@@ -180,7 +180,7 @@ public class BotComponent : MonoBehaviour
 
 	public float GetPercentualHealth()
 	{
-		return (float)healthCurrent / (float)health;
+		return (float)healthCurrent / health;
 	}
 
 	private void OnCollisionEnter(Collision collision)

@@ -753,8 +753,8 @@ public class BotCore : BotComponent
 
     public void SetPercentualHealth(float pHealth)
     {
-        health = Mathf.RoundToInt(((float)health) * pHealth);
-        healthCurrent = Mathf.RoundToInt(((float)healthCurrent) * pHealth);
+        health = Mathf.RoundToInt(health * pHealth);
+        healthCurrent = Mathf.RoundToInt(healthCurrent * pHealth);
     }
 
     void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)

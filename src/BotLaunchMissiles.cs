@@ -83,7 +83,7 @@ public class BotLaunchMissiles : MonoBehaviour
 		{
 			//calcula posição do alvo
             Vector2 rndRange = Mathematik.GetPositionInRadius( distanceOrRadius,
-	            	-core.cached_transform.eulerAngles.y+90-(arcAngle/2)+(arcAngle * ((float)missileIndex/(float)(missiles.Length == 1 ? missiles.Length : missiles.Length - 1 ) ) ));
+	            	-core.cached_transform.eulerAngles.y+90-(arcAngle/2)+(arcAngle * ((float)missileIndex/(missiles.Length == 1 ? missiles.Length : missiles.Length - 1 ) ) ));
 			
 			Vector3 target = new Vector3( 	rndRange.x,
 			               							-1, //target height

@@ -1366,9 +1366,9 @@ public class Garage : MonoBehaviour
 					weaponAttributeValues[printableAttributes].enabled = true;
 					weaponAttributeValues[printableAttributes].text = inventory_active_pieces[current_inventory_selection].totalProjectiles.ToString();
 					weaponAttributeBars[printableAttributes].gameObject.SetActive(true);
-					// Both values are cast to float, so the integer division does not truncate to
+					// The count is cast to float, so the integer division does not truncate to
 					// 0 or 1.
-					weaponAttributeBars[printableAttributes].value = (float)inventory_active_pieces[current_inventory_selection].totalProjectiles / (float)GameConstants.maximumWeaponProjectiles;
+					weaponAttributeBars[printableAttributes].value = (float)inventory_active_pieces[current_inventory_selection].totalProjectiles / GameConstants.maximumWeaponProjectiles;
 					printableAttributes++;
 				}
 				// Weight is shown only if a row is left over after the optional rows.
@@ -3326,7 +3326,7 @@ public class Garage : MonoBehaviour
 					weaponAttributeValues[printableAttributes].enabled = true;
 					weaponAttributeValues[printableAttributes].text = store_active_pieces[current_shop_selection].totalProjectiles.ToString();
 					weaponAttributeBars[printableAttributes].gameObject.SetActive(true);
-					weaponAttributeBars[printableAttributes].value = (float)store_active_pieces[current_shop_selection].totalProjectiles / (float)GameConstants.maximumWeaponProjectiles;
+					weaponAttributeBars[printableAttributes].value = (float)store_active_pieces[current_shop_selection].totalProjectiles / GameConstants.maximumWeaponProjectiles;
 					printableAttributes++;
 				}
 				if (printableAttributes < weaponAttributeNames.Length)

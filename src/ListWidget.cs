@@ -104,7 +104,7 @@ public class ListWidget : MonoBehaviour
         Select();
 
         // Unity's bool conversion is also false for a destroyed receiver.
-        if ((bool)m_eventReceiver) {
+        if (m_eventReceiver) {
 			m_eventReceiver.SendMessage(m_pressedEvent, m_index,  SendMessageOptions.DontRequireReceiver);			
 		}
 	}
