@@ -26,24 +26,24 @@ public class UIViewport : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if (!(topLeft != null) || !(bottomRight != null))
+		if (topLeft == null || bottomRight == null)
 		{
 			return;
 		}
-		Vector3 vector = sourceCamera.WorldToScreenPoint(topLeft.position);
-		Vector3 vector2 = sourceCamera.WorldToScreenPoint(bottomRight.position);
+		Vector3 topLeftScreen = sourceCamera.WorldToScreenPoint(topLeft.position);
+		Vector3 bottomRightScreen = sourceCamera.WorldToScreenPoint(bottomRight.position);
 		// Normalized viewport rect; y comes from bottomRight because screen y grows upward. On
 		// 1000x1000, topLeft (100,500) and bottomRight (300,200) give (0.1, 0.2, 0.2, 0.3).
-		Rect rect = new Rect(vector.x / (float)Screen.width, vector2.y / (float)Screen.height, (vector2.x - vector.x) / (float)Screen.width, (vector.y - vector2.y) / (float)Screen.height);
+		Rect rect = new Rect(topLeftScreen.x / Screen.width, bottomRightScreen.y / Screen.height, (bottomRightScreen.x - topLeftScreen.x) / Screen.width, (topLeftScreen.y - bottomRightScreen.y) / Screen.height);
 		// With fullSize 1 and height 0.3, orthographicSize becomes 0.3.
-		float num = fullSize * rect.height;
+		float orthographicSize = fullSize * rect.height;
 		if (rect != mCam.rect)
 		{
 			mCam.rect = rect;
 		}
-		if (mCam.orthographicSize != num)
+		if (mCam.orthographicSize != orthographicSize)
 		{
-			mCam.orthographicSize = num;
+			mCam.orthographicSize = orthographicSize;
 		}
 	}
 }
