@@ -225,40 +225,40 @@ public class BotWheelMovementSystem : BotMovementSystem
         // steer wheel or a track ray hit sets them again.
         canMove = false;
         canSteer = false;
-        foreach (Wheel i in wheels)
+        foreach (Wheel wheel in wheels)
         {
-            if (i.collider.isGrounded)
+            if (wheel.collider.isGrounded)
             {
-                if (i.steerWheel)
+                if (wheel.steerWheel)
                 {
                     canSteer = true;
                 }
-                if (i.driveWheel)
+                if (wheel.driveWheel)
                 {
                     canMove = true;
                 }
             }
         }
-        foreach (Track i in tracks)
+        foreach (Track track in tracks)
         {
             // Two downward rays sit a quarter of the collider length ahead of and behind the
             // centre. A hit from either one grounds the track.
-            Ray r1 = new Ray(i.collider.bounds.center + i.trackGraphic.forward * i.collider.bounds.extents.z / 2f, Vector3.down);
-            Ray r2 = new Ray(i.collider.bounds.center - i.trackGraphic.forward * i.collider.bounds.extents.z / 2f, Vector3.down);
-            if (Physics.Raycast(r1, i.groundedDistance, 
-                i.raycastMask.value))
+            Ray frontRay = new Ray(track.collider.bounds.center + track.trackGraphic.forward * track.collider.bounds.extents.z / 2f, Vector3.down);
+            Ray rearRay = new Ray(track.collider.bounds.center - track.trackGraphic.forward * track.collider.bounds.extents.z / 2f, Vector3.down);
+            if (Physics.Raycast(frontRay, track.groundedDistance, 
+                track.raycastMask.value))
             {
                 canMove = true;
                 canSteer = true;
             }
-            if (Physics.Raycast(r2, i.groundedDistance, 
-                i.raycastMask.value))
+            if (Physics.Raycast(rearRay, track.groundedDistance, 
+                track.raycastMask.value))
             {
                 canMove = true;
                 canSteer = true;
             }
-            Debug.DrawRay(i.collider.bounds.center + i.trackGraphic.forward * i.collider.bounds.extents.z / 2f, Vector3.down);
-            Debug.DrawRay(i.collider.bounds.center - i.trackGraphic.forward * i.collider.bounds.extents.z / 2f, Vector3.down);
+            Debug.DrawRay(track.collider.bounds.center + track.trackGraphic.forward * track.collider.bounds.extents.z / 2f, Vector3.down);
+            Debug.DrawRay(track.collider.bounds.center - track.trackGraphic.forward * track.collider.bounds.extents.z / 2f, Vector3.down);
         }
     }
 
@@ -365,8 +365,8 @@ public class BotWheelMovementSystem : BotMovementSystem
     {
         // Quadratic drag opposes motion on each local axis, e.g. z speed 10 gives -100 scaled by
         // dragMultiplier.z.
-        Vector3 v1 = new Vector3(-m_relative_velocity.x * Mathf.Abs(m_relative_velocity.x), -m_relative_velocity.y * Mathf.Abs(m_relative_velocity.y), -m_relative_velocity.z * Mathf.Abs(m_relative_velocity.z));
-        Vector3 drag = Vector3.Scale(dragMultiplier, v1);
+        Vector3 unscaledDrag = new Vector3(-m_relative_velocity.x * Mathf.Abs(m_relative_velocity.x), -m_relative_velocity.y * Mathf.Abs(m_relative_velocity.y), -m_relative_velocity.z * Mathf.Abs(m_relative_velocity.z));
+        Vector3 drag = Vector3.Scale(dragMultiplier, unscaledDrag);
         // Below 5, sideways drag is linear so small slides are still damped rather than fading
         // quadratically.
         if (Mathf.Abs(m_relative_velocity.x) < 5)
@@ -387,10 +387,10 @@ public class BotWheelMovementSystem : BotMovementSystem
         // at about 17.3.
         wfc.extremumValue = Mathf.Clamp(300f - sqr, 0, 300f);
         wfc.asymptoteValue = Mathf.Clamp(150f - sqr / 2, 0, 150f);
-        foreach (Wheel i in wheels)
+        foreach (Wheel wheel in wheels)
         {
-            i.collider.sidewaysFriction = wfc;
-            i.collider.forwardFriction = wfc;
+            wheel.collider.sidewaysFriction = wfc;
+            wheel.collider.forwardFriction = wfc;
         }
     }
 
@@ -453,59 +453,59 @@ public class BotWheelMovementSystem : BotMovementSystem
 
     private void UpdateWheelGraphics()
     {
-        foreach (Wheel i in wheels)
+        foreach (Wheel wheel in wheels)
         {
-            if (i == null) continue;
+            if (wheel == null) continue;
 
-            WheelCollider wheelCollider = i.collider;
+            WheelCollider wheelCollider = wheel.collider;
 
             WheelHit wheelHit = new WheelHit();
             if (wheelCollider.GetGroundHit(out wheelHit))
             {
                 // The contact point's speed, in wheel space, drives the tire spin.
-                i.wheelVelo = m_rigidbody.GetPointVelocity(wheelHit.point);
-                i.groundSpeed = i.wheelGraphic.InverseTransformDirection(i.wheelVelo);
+                wheel.wheelVelo = m_rigidbody.GetPointVelocity(wheelHit.point);
+                wheel.groundSpeed = wheel.wheelGraphic.InverseTransformDirection(wheel.wheelVelo);
             }
             else
             {
-                if (i.steerWheel)
+                if (wheel.steerWheel)
                 {
-                    i.wheelVelo *= 0.9f;
+                    wheel.wheelVelo *= 0.9f;
                 }
                 else
                 {
-                    i.wheelVelo *= 0.9f * (1f-throttle);
+                    wheel.wheelVelo *= 0.9f * (1f-throttle);
                 }
-                i.groundSpeed = i.wheelGraphic.InverseTransformDirection(i.wheelVelo);
+                wheel.groundSpeed = wheel.wheelGraphic.InverseTransformDirection(wheel.wheelVelo);
             }
 
-            if (i.steerWheel)
+            if (wheel.steerWheel)
             {
-                Vector3 localRot = i.wheelGraphic.parent.localEulerAngles;
+                Vector3 localRot = wheel.wheelGraphic.parent.localEulerAngles;
                 // Steer ±1 turns the steering pivot ±maximumTurn degrees.
                 localRot.y = steer * maximumTurn;
-                i.wheelGraphic.parent.localEulerAngles = localRot;
+                wheel.wheelGraphic.parent.localEulerAngles = localRot;
                 // Spin angle is distance over radius, e.g. 5 m/s at radius 0.4 over 0.02 s gives
                 // about 14.3 degrees.
-                i.tireGraphic.Rotate(Vector3.right * (i.groundSpeed.z / wheelRadius) * Time.fixedDeltaTime * Mathf.Rad2Deg);
+                wheel.tireGraphic.Rotate(Vector3.right * (wheel.groundSpeed.z / wheelRadius) * Time.fixedDeltaTime * Mathf.Rad2Deg);
             }
-            else if (i.driveWheel)
+            else if (wheel.driveWheel)
             {
-                i.tireGraphic.Rotate(Vector3.right * (i.groundSpeed.z / wheelRadius) * Time.fixedDeltaTime * Mathf.Rad2Deg);
+                wheel.tireGraphic.Rotate(Vector3.right * (wheel.groundSpeed.z / wheelRadius) * Time.fixedDeltaTime * Mathf.Rad2Deg);
 
             }
 
 
         }
 
-        foreach (Track i in tracks)
+        foreach (Track track in tracks)
         {
-            if (i == null) continue;
-            if (i.position == 0)
+            if (track == null) continue;
+            if (track.position == 0)
             {
                 // Adding steer keeps the track scrolling while turning in place.
-                Vector2 fva = new Vector2((m_relative_velocity.z + steer) * trackScrollingSpeed.x, (m_relative_velocity.z + steer) * trackScrollingSpeed.y) * Time.fixedDeltaTime;
-                i.trackMaterial.mainTextureOffset += fva;
+                Vector2 scrollOffset = new Vector2((m_relative_velocity.z + steer) * trackScrollingSpeed.x, (m_relative_velocity.z + steer) * trackScrollingSpeed.y) * Time.fixedDeltaTime;
+                track.trackMaterial.mainTextureOffset += scrollOffset;
 
 
             }
