@@ -50,9 +50,9 @@ public class Adunion4Unity
 		}
 		if (mActivity == null)
 		{
-			using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 			{
-				mActivity = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
+				mActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 			}
 		}
 	}

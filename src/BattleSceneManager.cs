@@ -451,17 +451,17 @@ public class BattleSceneManager : MonoBehaviour{
 	/// </summary>
 	private void BattleCameraBehaviour(){
 		if(battle_camera){
-			Vector3 p1 = Vector3.zero;
+			Vector3 botsCenter = Vector3.zero;
 			for(int i=0;i<botsInBattle.Count;i++){
-				p1 += botsInBattle[i].position;
+				botsCenter += botsInBattle[i].position;
 			}
-			p1 += playerCore.transform.position;
-			p1 /= botsInBattle.Count + 1;
-			cameraPivot.position = Vector3.Lerp(cameraPivot.position, p1, Time.deltaTime * cameraDamping);
+			botsCenter += playerCore.transform.position;
+			botsCenter /= botsInBattle.Count + 1;
+			cameraPivot.position = Vector3.Lerp(cameraPivot.position, botsCenter, Time.deltaTime * cameraDamping);
 			cameraPivot.rotation = playerCore.cached_transform.rotation;
 			float distanceProposal = battleCameraSmoothFollow.distance;
 			if(!m_comeraCollision){
-				distanceProposal = Mathf.Lerp(distanceProposal,(Vector3.Distance(p1,playerCore.cached_transform.position)+cameraMinDistance),cameraDistanceDamping);
+				distanceProposal = Mathf.Lerp(distanceProposal,(Vector3.Distance(botsCenter,playerCore.cached_transform.position)+cameraMinDistance),cameraDistanceDamping);
 			}else{
 				distanceProposal = 100;
 			}

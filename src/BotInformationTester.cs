@@ -8,14 +8,14 @@ public class BotInformationTester : MonoBehaviour
 
     public void Start()
     {
-        BotCore botInformationPrefab = BattlebotUtils.InstantiateBattlebot(prefab.GetBotInformation());
-        botInformationPrefab.SetSkin(prefab.skin);
+        BotCore bot = BattlebotUtils.InstantiateBattlebot(prefab.GetBotInformation());
+        bot.SetSkin(prefab.skin);
         Rigidbody[] robots = (Rigidbody[])FindObjectsOfType(typeof(Rigidbody));
         for (int i = 0; i < robots.Length; i++)
         {
             //disable physics while instantiating
             robots[i].constraints = RigidbodyConstraints.FreezeAll;
         }
-        prefab.weight = botInformationPrefab.weightTotal;
+        prefab.weight = bot.weightTotal;
     }
 }

@@ -82,12 +82,12 @@ public class BotLaunchMissiles : MonoBehaviour
 		if (missileIndex < missiles.Length)
 		{
 			//calcula posição do alvo
-            Vector2 rndRange = Mathematik.GetPositionInRadius( distanceOrRadius,
+            Vector2 targetOffset = Mathematik.GetPositionInRadius( distanceOrRadius,
 	            	-core.cached_transform.eulerAngles.y+90-(arcAngle/2)+(arcAngle * ((float)missileIndex/(missiles.Length == 1 ? missiles.Length : missiles.Length - 1 ) ) ));
 			
-			Vector3 target = new Vector3( 	rndRange.x,
+			Vector3 target = new Vector3( 	targetOffset.x,
 			               							-1, //target height
-			              							rndRange.y
+			              							targetOffset.y
 			               					);
 
 			target += core.cached_transform.position;

@@ -22,11 +22,11 @@ public class DuelManager : MonoBehaviour {
 	int m_selectedArena = 0;
 	
 	void Start () {
-		int coreSeed =  UnityEngine.Random.Range(0,m_selectableBots.Length);
+		int playerBotIndex =  UnityEngine.Random.Range(0,m_selectableBots.Length);
 		// The seed is changed between the two draws, but the two indices can still come out equal.
 		UnityEngine.Random.seed*=3*UnityEngine.Random.seed+34;
-		int rumbleSeed = UnityEngine.Random.Range(0,m_selectableBots.Length);
-		m_selectedBotIndex = new int[]{coreSeed,rumbleSeed};
+		int challengerBotIndex = UnityEngine.Random.Range(0,m_selectableBots.Length);
+		m_selectedBotIndex = new int[]{playerBotIndex,challengerBotIndex};
 		// Both slots start null, so the first SelectRumbleBot calls skip the Destroy.
 		m_selectedBot = new BotCore[2];
 		

@@ -11,16 +11,16 @@ public class ScaleSlotPiece : MonoBehaviour
 	/// </summary>
 	public void SetSlot(int slot)
     {
-        bool scale = false;
+        bool isScaledSlot = false;
         for (int i = 0; i < scaledSlots.Length; i++)
         {
             if (slot == scaledSlots[i])
             {
-                scale = true;
+                isScaledSlot = true;
                 break;
             }
         }
-        if (scale)
-            transform.localScale = this.scale;
+        if (isScaledSlot)
+            transform.localScale = scale;
     }
 }
