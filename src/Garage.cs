@@ -2138,8 +2138,7 @@ public class Garage : MonoBehaviour
 	{
 		if (PopupManager.instance)
 		{
-			string message = currentSelection.descriptionID;
-			PopupManager.instance.Show(Localization.Get(message), null, Localization.Get("ok"), null, string.Empty);
+			PopupManager.instance.Show(Localization.Get(currentSelection.descriptionID), null, Localization.Get("ok"), null, string.Empty);
 		}
 	}
 
@@ -3263,18 +3262,18 @@ public class Garage : MonoBehaviour
 
 	public void AddShopWeaponToList(int index, string mName, string mTexture, int price, int level, string prefabName)
 	{
-		ListWidget skinShopWidget = NGUITools.AddChild(gridShopWeapons.gameObject, shopWidgetPrefab.gameObject).GetComponent<ListWidget>();
-		skinShopWidget.SetupWidget(index, mTexture, mName, price, level, prefabName, gameObject);
-		shopWeaponWidgets.Add(skinShopWidget);
+		ListWidget shopWidget = NGUITools.AddChild(gridShopWeapons.gameObject, shopWidgetPrefab.gameObject).GetComponent<ListWidget>();
+		shopWidget.SetupWidget(index, mTexture, mName, price, level, prefabName, gameObject);
+		shopWeaponWidgets.Add(shopWidget);
 		// The grid repositions on its next update, so adding many widgets costs one layout.
 		gridShopWeapons.repositionNow = true;
 	}
 
 	public void AddShopEngineToList(int index, string mName, string mTexture, int price, int level, string prefabName)
 	{
-		ListWidget skinShopWidget = NGUITools.AddChild(gridShopEngines.gameObject, shopWidgetPrefab.gameObject).GetComponent<ListWidget>();
-		skinShopWidget.SetupWidget(index, mTexture, mName, price, level, prefabName, gameObject);
-		shopEngineWidgets.Add(skinShopWidget);
+		ListWidget shopWidget = NGUITools.AddChild(gridShopEngines.gameObject, shopWidgetPrefab.gameObject).GetComponent<ListWidget>();
+		shopWidget.SetupWidget(index, mTexture, mName, price, level, prefabName, gameObject);
+		shopEngineWidgets.Add(shopWidget);
 		gridShopEngines.repositionNow = true;
 	}
 
