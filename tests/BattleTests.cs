@@ -1,4 +1,4 @@
-// Issue 5: a tournament match in the example's battle scene, from its start to the post-match rewards.
+// A tournament match in the example's battle scene, from its start to the post-match rewards.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 10: the example's part prefabs in a fight, fired by the player's keys (a tap: one cycle) or
+// The example's part prefabs in a fight, fired by the player's keys (a tap: one cycle) or
 // held on the HUD's weapon button, as a touch does.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 4: the game's own core classes: bot descriptions, building a bot, and the save layer.
+// The game's own core classes: bot descriptions, building a bot, and the save layer.
 using UnityEngine;
 using Xunit;
 using BU = BattlebotUtils;

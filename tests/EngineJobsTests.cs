@@ -1,4 +1,4 @@
-// Issue 2: jobs of the game's code that rest on the engine stand-in (triggers, invokes, instantiation, audio).
+// Jobs of the game's code that rest on the engine stand-in (triggers, invokes, instantiation, audio).
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Issue 6: the garage's jobs, reached through the main menu's buttons as the example's scene wires them.
+// The garage's jobs, reached through the main menu's buttons as the example's scene wires them.
 using UnityEngine;
 using Xunit;
 using Part = BattlebotUtils.BotPartType;

@@ -1,4 +1,4 @@
-// Issue 8: the ladder (ranking, reach of a challenge, a won ladder match) and the duel screen, through the example's scenes.
+// The ladder (ranking, reach of a challenge, a won ladder match) and the duel screen, through the example's scenes.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 7: first launch, title, main menu, popups, text box, settings, music, tutorial and selection,
+// First launch, title, main menu, popups, text box, settings, music, tutorial and selection,
 // reached as the example's scenes join them.
 using System.Linq;
 using UnityEngine;

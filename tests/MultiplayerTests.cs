@@ -1,4 +1,4 @@
-// Issue 11: the LAN lobby's joining, version check and ready-to-start rules, and the battle's ready
+// The LAN lobby's joining, version check and ready-to-start rules, and the battle's ready
 // handshake. The host runs here; the joiner is a plain socket, and its RPCs are the handlers called
 // with its NetworkMessageInfo, as the network would call them.
 using System;

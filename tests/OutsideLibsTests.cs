@@ -1,4 +1,4 @@
-// Issue 3: jobs of the game's code that rest on the outside-library stand-ins (NGUI, localization; the store is in StoreAdsTests).
+// Jobs of the game's code that rest on the outside-library stand-ins (NGUI, localization; the store is in StoreAdsTests).
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 12: the remaining scripts, each run on objects built here through the stand-ins.
+// The remaining scripts, each run on objects built here through the stand-ins.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;

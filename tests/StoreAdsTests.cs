@@ -1,4 +1,4 @@
-// Issue 9: KPS packs through the store, AdManager's session and cooldown rules, the rewarded video, the promotion bridge.
+// KPS packs through the store, AdManager's session and cooldown rules, the rewarded video, the promotion bridge.
 using System.Reflection;
 using ChartboostSDK;
 using GoogleMobileAds.Api;
