@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		// Plain: the inertia is taken as the mass about every axis. Force acts over the next fixed step,
 		// Impulse changes the spin at once.
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		public void AddRelativeTorque(Vector3 torque, ForceMode mode)
 		{
 			if (isKinematic) return;
 			Vector3 t = transform.TransformDirection(torque) / (mass > 0f ? mass : 1f);
